@@ -1,0 +1,3 @@
+namespace Quaderia.Client {
+	public delegate void SelectedPlayedValueEventHandler(object sender, double newPlayed);
+}
