@@ -185,7 +185,7 @@ namespace Quaderia.Client
                     m_firstTime = false;
                     pollMillis = FACEBOOK_START_POLL_MILLIS;
                 }
-                if (error != null && error.Code == FacebookErrorCode.TOO_MANY_CALLS)
+                if (error != null && error.Code == FacebookErrorCode.API_TooManyCalls)
                 {
                     pollMillis = FACEBOOK_TOO_MANY_CALLS_MILLIS;
                 }
