@@ -7,8 +7,9 @@ namespace facebook
 
     public class FacebookUtils
     {
-        static string g_apiServer = "https://api.facebook.com";
-        static string g_regularServer = "http://www.facebook.com";
+        // QUADERIA_FACEBOOK_API / QUADERIA_FACEBOOK_WWW point them at another server (base URL, no trailing slash).
+        static string g_apiServer { get { return Environment.GetEnvironmentVariable("QUADERIA_FACEBOOK_API") ?? "https://api.facebook.com"; } }
+        static string g_regularServer { get { return Environment.GetEnvironmentVariable("QUADERIA_FACEBOOK_WWW") ?? "http://www.facebook.com"; } }
         /// <summary>
         /// Unix epoch; service timestamps are seconds counted from it in UTC.
         /// </summary>
