@@ -58,7 +58,11 @@ namespace facebook
             {
                 try
                 {
-                    System.Diagnostics.Process.Start(url);
+                    // Mono opens no URL by itself on Unix: hand it to the desktop's opener there.
+                    if (Environment.OSVersion.Platform == PlatformID.Unix)
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdg-open", "\"" + url + "\"") { UseShellExecute = false });
+                    else
+                        System.Diagnostics.Process.Start(url);
                 }
                 catch (System.Exception)
                 {}

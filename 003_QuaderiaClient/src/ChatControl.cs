@@ -13,7 +13,6 @@ using jabber.protocol.client;
 using Quaderia.Gui;
 using System.IO;
 using jabber.protocol.iq;
-using Quaderia.Server;
 
 namespace Quaderia.Client
 {
@@ -210,7 +209,7 @@ namespace Quaderia.Client
             if (!m_parent.Client.IsAuthenticated)
                 return;
 
-            Message msg = new Message(m_parent.Client.Document);
+            jabber.protocol.client.Message msg = new jabber.protocol.client.Message(m_parent.Client.Document);
 
             // One-to-one controls carry the peer's JID as their Name; "m_everyChat" is the shared
             // group conversation and gets no addressee.

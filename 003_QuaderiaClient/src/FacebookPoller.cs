@@ -174,6 +174,11 @@ namespace Quaderia.Client
                 catch (ArgumentException)
                 {
                 }
+                catch (System.Reflection.TargetInvocationException tie)
+                {
+                    // Mono's Control.Invoke wraps what the roster's refresh threw (.NET throws it as is).
+                    error = tie.InnerException as FacebookException;
+                }
 
                 // The timer is one-shot and re-armed here after every poll, so polls never
                 // overlap. Rate-limit errors push the next poll out to 62 seconds, and the first

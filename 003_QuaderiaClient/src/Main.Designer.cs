@@ -718,7 +718,7 @@ namespace Quaderia.Client
             this.m_loginLink.TabIndex = 7;
             this.m_loginLink.TabStop = true;
             this.m_loginLink.Text = "Click here to login to Facebook\r\n(This will open a web browser.  Please close it and return when done.)";
-            this.m_loginLink.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.m_loginLink.TextAlign = System.Drawing.ContentAlignment.TopLeft;
             this.m_loginLink.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.m_loginLink_LinkClicked);
             // 
             // m_debug

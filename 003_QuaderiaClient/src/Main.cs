@@ -12,6 +12,7 @@ using jabber.protocol.x;
 using MattGriffith.Interop;
 using MattGriffith.Windows.Forms;
 using Microsoft.Win32;
+using Quaderia.ClientGUI;
 using Quaderia.Gui;
 using Quaderia.JabberBonjour;
 
@@ -1188,6 +1189,8 @@ namespace Quaderia.Client
                     // show menu
                     m_rosterMenu.Show(m_roster, new System.Drawing.Point(e.X, e.Y));
                 }
+                else if (e.Node is RosterTreeEx.GroupNode)
+                    m_rosterGroupMenu.Show(m_roster, new System.Drawing.Point(e.X, e.Y));
             }
         }
 

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using Quaderia.Gui;
-using Quaderia.Gui.RosterTreeEx;
+using ItemNode = Quaderia.Gui.RosterTreeEx.ItemNode;
 using jabber.client;
 using facebook;
 
@@ -66,10 +66,10 @@ namespace Quaderia.Client
                 // example, a male non-friend gives "Poke Him!".
                 string friendName = m_user.FirstName; // Get them to be their first name
                 if (!m_node.IsFriend || friendName == null || friendName == "") {
-                    if (m_user.Gender == GenderType.male) {
+                    if (m_user.Gender == GenderType.MALE) {
                         friendName = "Him";
                     }
-                    if (m_user.Gender == GenderType.female) {
+                    if (m_user.Gender == GenderType.FEMALE) {
                         friendName = "Her";
                     }
                 }
@@ -109,7 +109,7 @@ namespace Quaderia.Client
                 // in any case adds " Alum", and a four-character year is cut to its last two
                 // digits. For example, "State U", "Alumnus", "2005" gives "State U Alum '05". Each
                 // affiliation takes its own line.
-                if (affilication.Type == AffiliationType.college || affilication.Type == AffiliationType.high_school) {
+                if (affilication.Type == AffiliationType.COLLEGE || affilication.Type == AffiliationType.HIGHSCHOOL) {
                     if (affilication.Status != null && affilication.Status.ToLowerInvariant().StartsWith("alum")) {
                         networks.AppendFormat(" Alum");
                     }
@@ -154,7 +154,7 @@ namespace Quaderia.Client
 
             // Opens the chat tab, then drops down its quick-break menu. This happens only if the
             // returned tab is a ChatControl; otherwise the chat simply opens.
-            Gui.TabControlEx.TabPageEx newTab = this.m_parent.SwitchToModeAndOpenTabForPeer(QuaderiaMode.chat, m_node.JID);
+            Control newTab = this.m_parent.SwitchToModeAndOpenTabForPeer(QuaderiaMode.chat, m_node.JID);
             ChatControl chat = newTab as ChatControl;
             if (chat != null) {
                 chat.QuickBreakButton.Select();

@@ -9,8 +9,10 @@ using System.Xml;
 namespace Quaderia.Client {
 	public class UpgradeCheck {
 		private Version m_ourVer;
-		private static string CLIENT_VERSION_URL = "http://www.quaderia.example/client/QuaderiaSetupVersion.xml";
-		private static string CLIENT_DOWNLOAD_URL = "http://www.quaderia.example/client/QuaderiaSetup.exe";
+		// QUADERIA_UPDATE_SERVER points the check at another server (base URL, no trailing slash).
+		private static string CLIENT_UPDATE_SERVER { get { return Environment.GetEnvironmentVariable("QUADERIA_UPDATE_SERVER") ?? "http://www.quaderia.example/client"; } }
+		private static string CLIENT_VERSION_URL { get { return CLIENT_UPDATE_SERVER + "/QuaderiaSetupVersion.xml"; } }
+		private static string CLIENT_DOWNLOAD_URL { get { return CLIENT_UPDATE_SERVER + "/QuaderiaSetup.exe"; } }
 
 		public UpgradeCheck() {
 			m_ourVer = Assembly.GetExecutingAssembly().GetName().Version;

@@ -1,0 +1,4 @@
+namespace Quaderia.Gui
+{
+    public delegate void SelectedValueEventHandler(object sender, int newValue);
+}

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Xml;
+using jabber;
+using jabber.protocol.x;
+using Quaderia.Client;
+using Xunit;
+
+namespace Quaderia.Tests.Client
+{
+    public class ResultsPerPeerListTests
+    {
+        private static ResultItem[] Files(params string[] names)
+        {
+            Data data = new Data(new XmlDocument());
+            List<ResultItem> items = new List<ResultItem>();
+            foreach (string name in names)
+            {
+                ResultItem item = data.AddResultItem();
+                item.AddField("name", FieldType.text_single, null, name, null);
+                item.AddField("url", FieldType.text_single, null, "/Files/" + name, null);
+                items.Add(item);
+            }
+            return items.ToArray();
+        }
+
+        [Fact]
+        public void GrowingUpdateReportsOldRowsChangedAndNewRowsAddedAtThePeersFlatIndex()
+        {
+            ResultsPerPeerList<FileResultItem> list = new ResultsPerPeerList<FileResultItem>();
+            JID alice = new JID("fa_1001@quaderia.example/Quaderia");
+            JID bob = new JID("fa_1002@quaderia.example/Quaderia");
+            list.UpdateForPeer(alice, "Alice", "h1", Files("a1", "a2", "a3"));
+            list.UpdateForPeer(bob, "Bob", "h1", Files("b1"));
+            int bobStart = list.IndexOf(list.GetForPeer(bob)[0]);
+
+            List<ListChangedEventArgs> events = new List<ListChangedEventArgs>();
+            list.ListChanged += delegate(object sender, ListChangedEventArgs e) { events.Add(e); };
+            list.UpdateForPeer(new JID("fa_1002@quaderia.example/Other"), "Bob", "h2", Files("b1", "b2", "b3"));
+
+            Assert.Equal(3, events.Count);
+            Assert.Equal(ListChangedType.ItemChanged, events[0].ListChangedType);
+            Assert.Equal(bobStart, events[0].NewIndex);
+            Assert.Equal(ListChangedType.ItemAdded, events[1].ListChangedType);
+            Assert.Equal(bobStart + 1, events[1].NewIndex);
+            Assert.Equal(ListChangedType.ItemAdded, events[2].ListChangedType);
+            Assert.Equal(bobStart + 2, events[2].NewIndex);
+            Assert.Equal(6, list.Count);
+            Assert.Equal("h2", list.HashForPeer(bob));
+            Assert.Equal("b3", ((FileResultItem)list[bobStart + 2]).FileName);
+        }
+
+        [Fact]
+        public void ShrinkingUpdateAndClearReportAReset()
+        {
+            ResultsPerPeerList<FileResultItem> list = new ResultsPerPeerList<FileResultItem>();
+            JID alice = new JID("fa_1001@quaderia.example");
+            list.UpdateForPeer(alice, "Alice", "h1", Files("a1", "a2"));
+
+            List<ListChangedEventArgs> events = new List<ListChangedEventArgs>();
+            list.ListChanged += delegate(object sender, ListChangedEventArgs e) { events.Add(e); };
+            list.UpdateForPeer(alice, "Alice", null, Files("a1"));
+            list.Clear();
+
+            Assert.Equal(2, events.Count);
+            Assert.All(events, e => Assert.Equal(ListChangedType.Reset, e.ListChangedType));
+            Assert.Equal(0, list.Count);
+            Assert.Null(list.HashForPeer(alice));
+        }
+    }
+}
