@@ -944,12 +944,21 @@ namespace Quaderia.JabberBonjour
 			x.Local = true;
 			if (info != null)
 			{
-				x.SharedFilesHash = info.GetTxt("files");
-				x.SharedMusicHash = info.GetTxt("music");
-				x.SharedProfileHash = info.GetTxt("profile");
+				x.SharedFilesHash = TxtValue(info, "files");
+				x.SharedMusicHash = TxtValue(info, "music");
+				x.SharedProfileHash = TxtValue(info, "profile");
 			}
 			p.AppendChild(x);
 			return p;
+		}
+
+		/// <summary>
+		/// A text record value; null when absent or empty.
+		/// </summary>
+		private static string TxtValue(ServiceInfo info, string key)
+		{
+			string v = info.GetTxt(key);
+			return (v == null || v == "") ? null : v;
 		}
 
 		/// <summary>

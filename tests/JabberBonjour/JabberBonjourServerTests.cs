@@ -178,11 +178,6 @@ namespace Quaderia.Tests.JabberBonjour
 				Client.OnAuthenticate += delegate(object s) { Authenticated = true; Done.Set(); };
 				Client.OnAuthError += delegate(object s, IQ iq) { Done.Set(); };
 				Client.OnDisconnect += delegate(object s) { Done.Set(); };
-				if (Environment.GetEnvironmentVariable("JB_DEBUG") != null)
-				{
-					Client.OnReadText += delegate(object s, string t) { Console.Error.WriteLine(user + " RECV " + t); };
-					Client.OnWriteText += delegate(object s, string t) { Console.Error.WriteLine(user + " SEND " + t); };
-				}
 				Client.OnProtocol += delegate(object s, XmlElement e)
 				{
 					lock (m_got)
