@@ -1072,6 +1072,7 @@ namespace Quaderia.Client
         {
             // Authentication resets to profiles mode and publishes online presence.
             SwitchToMode(QuaderiaMode.profiles);
+            m_currStatusMode = StatusMode.unknown; // also after a reconnect, when the status is still online
             SwitchToStatus(StatusMode.online);
             m_facebookPoller.Start();
 

@@ -186,6 +186,8 @@ namespace FacebookStandIn
             HttpListenerResponse response = context.Response;
             response.StatusCode = status;
             response.ContentType = contentType;
+            // one request a connection: clients that poll side by side never reuse a connection closed here
+            response.KeepAlive = false;
             response.ContentLength64 = body.Length;
             response.OutputStream.Write(body, 0, body.Length);
             response.Close();
