@@ -127,8 +127,8 @@ namespace Quaderia.Client
 			if (System.IO.File.Exists(localFile))
 			{
 				int s = localFile.LastIndexOf('.');
-				// With no dot, the whole string is the stem and the extension is empty.
-				if (s < 0)
+				// With no dot in the file's name, the whole string is the stem and the extension is empty.
+				if (s < 0 || s < localFile.LastIndexOfAny(new char[] { '\\', '/' }))
 					s = localFile.Length;
 				string snoex = localFile.Substring(0, s);
 				string ex = localFile.Substring(s);

@@ -273,6 +273,7 @@ namespace Quaderia.Client
             UserFieldList ufList = new UserFieldList();
             ufList.Enable(UserField.NAME);
             ufList.Enable(UserField.PROFILE_UPDATE_TIME);
+            ufList.Enable(UserField.GENDER);
             UserList users = m_client.Users_GetInfo(friendList, ufList);
 
             // This guard also covers friend requests and profile updates, so on the first pass the

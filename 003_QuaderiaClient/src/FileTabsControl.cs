@@ -554,7 +554,7 @@ namespace Quaderia.Client
                             // free path is found. With no dot, the number goes at the end. The
                             // shown name is changed in step with the path.
                             int fileExtIndex = localFile.LastIndexOf('.');
-                            if (fileExtIndex < 0)
+                            if (fileExtIndex < 0 || fileExtIndex < localFile.LastIndexOfAny(new char[] { '\\', '/' }))
                             {
                                 fileExtIndex = localFile.Length;
                             }

@@ -96,10 +96,8 @@ namespace MattGriffith.Windows.Forms
                 case BalloonIconStyle.Error: tipIcon = ToolTipIcon.Error; break;
             }
 
-            m_balloonShown = true;
+            // shown before it counts as up: Mono closes a balloon still up when the next one shows
             m_balloonTimer.Stop();
-            m_balloonTimer.Interval = Math.Max(1, timeout);
-            m_balloonTimer.Start();
             try
             {
                 m_icon.ShowBalloonTip(timeout, title, text, tipIcon);
@@ -108,6 +106,9 @@ namespace MattGriffith.Windows.Forms
             {
                 // no tray here: the timer still ends the balloon
             }
+            m_balloonShown = true;
+            m_balloonTimer.Interval = Math.Max(1, timeout);
+            m_balloonTimer.Start();
         }
 
         public void MinimizeToTray(IntPtr handle)

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using Quaderia.Client;
+using Quaderia.ClientGUI;
 
 namespace Quaderia.Tests.Client
 {
@@ -17,6 +19,9 @@ namespace Quaderia.Tests.Client
             Directory.CreateDirectory(Dir);
             m_oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Dir);
+            // forms publish their window handle here as Program sets it up at start
+            if (Program.g_sharedMemory == null)
+                Program.g_sharedMemory = MemoryMappedFile.CreateMMF("QuaderiaTests" + Guid.NewGuid().ToString("N"), MemoryMappedFile.FileAccess.ReadWrite, 8);
         }
 
         public string Dir { get; private set; }

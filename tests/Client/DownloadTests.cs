@@ -1,4 +1,9 @@
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using jabber;
 using Quaderia.Client;
 using Xunit;
 
@@ -14,7 +19,9 @@ namespace Quaderia.Tests.Client
                 string taken = Path.Combine(home.Dir, "notes.txt");
                 File.WriteAllText(taken, "1");
                 File.WriteAllText(Path.Combine(home.Dir, "notes(2).txt"), "2");
-                File.WriteAllText(Path.Combine(home.Dir, "README"), "3");
+                string dottedDir = Path.Combine(home.Dir, "my.downloads");
+                Directory.CreateDirectory(dottedDir);
+                File.WriteAllText(Path.Combine(dottedDir, "README"), "3");
 
                 using (Download download = new Download())
                 {
@@ -23,8 +30,9 @@ namespace Quaderia.Tests.Client
                 }
                 using (Download download = new Download())
                 {
-                    download.Init("http://127.0.0.1:1/README", Path.Combine(home.Dir, "README"), "README");
-                    Assert.Equal(Path.Combine(home.Dir, "README(2)"), download.DownloadedLocalFile);
+                    // a name without extension is numbered at its end, not at a dot of the folder
+                    download.Init("http://127.0.0.1:1/README", Path.Combine(dottedDir, "README"), "README");
+                    Assert.Equal(Path.Combine(dottedDir, "README(2)"), download.DownloadedLocalFile);
                 }
                 using (Download download = new Download())
                 {
@@ -32,6 +40,47 @@ namespace Quaderia.Tests.Client
                     download.Init("http://127.0.0.1:1/new.txt", free, "new.txt");
                     Assert.Equal(free, download.DownloadedLocalFile);
                 }
+            }
+        }
+
+        [Fact]
+        public void StartDownloadRenamesASecondFileOfTheSameNameAndKeepsNamesInsideTheDownloadFolder()
+        {
+            using (ClientConfigHome home = new ClientConfigHome())
+            using (Main main = new Main())
+            using (DataGridView files = new DataGridView())
+            {
+                string dir = Path.Combine(home.Dir, "my.downloads");
+                Directory.CreateDirectory(dir);
+                File.WriteAllText(Path.Combine(dir, "notes.txt"), "first");
+                File.WriteAllText(Path.Combine(dir, "README"), "first");
+                main.Config[QuaderiaConfig.DOWNLOAD_DIR] = dir;
+                FileTabsControl fileTabs = (FileTabsControl)main.Controls.Find("m_fileTabs", true)[0];
+                DataGridView downloads = (DataGridView)fileTabs.Controls.Find("m_downloadsGrid", true)[0];
+                for (int i = 0; i < 5; i++)
+                    files.Columns.Add("c" + i, "c" + i);
+                // rows as a FileControl shows them: name, size, sharing, URL, peer
+                string[] names = { "notes.txt", "README", "../escape.txt", "..\\escape.txt", "" };
+                for (int i = 0; i < names.Length; i++)
+                {
+                    files.Rows.Add(names[i], "5", "Bob", "http://127.0.0.1:1/" + i, new JID("fa_1002@quaderia.example"));
+                    fileTabs.StartDownload(null, files.Rows[i]);
+                }
+
+                List<string> started = new List<string>();
+                foreach (DataGridViewRow row in downloads.Rows)
+                    started.Add(row.Cells[0].Value + " " + ((string)row.Cells[4].Value).Replace('\\', '/'));
+                // the refused connections end the transfers: wait for them before the folder goes
+                Stopwatch wait = Stopwatch.StartNew();
+                while (wait.ElapsedMilliseconds < 10000 && downloads.Rows.Cast<DataGridViewRow>().Any(r => r.Cells[3].Value != null))
+                    Application.DoEvents();
+
+                // newest first; the names that leave the folder or name the folder itself start nothing
+                Assert.Equal(new[] {
+                    "README(2) " + Path.Combine(dir, "README(2)"),
+                    "notes(2).txt " + Path.Combine(dir, "notes(2).txt") }, started);
+                Assert.Equal(2, Directory.GetFiles(dir).Length);
+                Assert.False(File.Exists(Path.Combine(home.Dir, "escape.txt")));
             }
         }
     }

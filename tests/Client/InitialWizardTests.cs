@@ -1,7 +1,5 @@
-using System;
 using System.Windows.Forms;
 using Quaderia.Client;
-using Quaderia.ClientGUI;
 using Xunit;
 
 namespace Quaderia.Tests.Client
@@ -18,10 +16,6 @@ namespace Quaderia.Tests.Client
         {
             using (new ClientConfigHome())
             {
-                // the wizard publishes its window handle as Program does at start
-                if (Program.g_sharedMemory == null)
-                    Program.g_sharedMemory = MemoryMappedFile.CreateMMF("QuaderiaTests" + Guid.NewGuid().ToString("N"), MemoryMappedFile.FileAccess.ReadWrite, 8);
-
                 string musicDir = new QuaderiaConfig().GetInclude("Music").IncludedDirs[0];
                 using (InitialWizard wizard = new InitialWizard())
                 {

@@ -7,7 +7,7 @@ namespace Quaderia.Tests.Client
     public class QuaderiaConfigTests
     {
         [Fact]
-        public void SaveThenLoadKeepsSettingsIncludesAndProfileButNeverThePassword()
+        public void SaveThenLoadKeepsSettingsIncludesProfileAndSessionButNeverThePassword()
         {
             using (new ClientConfigHome())
             {
@@ -21,7 +21,14 @@ namespace Quaderia.Tests.Client
                 files.IncludedDirs.Add("/shared/dir");
                 files.IncludedFiles.Add("/shared/file.txt");
                 saved.UserProfile.Summary = "Hello from the test";
+                saved.UserProfile.URL = "http://127.0.0.1/me";
+                saved.UserProfile.PictureFile = "/pics/me.png";
+                saved.FacebookSession.UserID = "1001";
+                saved.FacebookSession.SessionKey = "session-key";
+                saved.FacebookSession.Secret = "session-secret";
+                saved.FacebookSession.AuthToken = "token";
                 saved.Save();
+                saved.SaveFacebookSession();
 
                 QuaderiaConfig loaded = new QuaderiaConfig();
                 loaded.Load();
@@ -34,7 +41,10 @@ namespace Quaderia.Tests.Client
                 Assert.False(loadedFiles.Enabled);
                 Assert.Equal(new[] { "/shared/dir" }, loadedFiles.IncludedDirs);
                 Assert.Equal(new[] { "/shared/file.txt" }, loadedFiles.IncludedFiles);
-                Assert.Equal("Hello from the test", loaded.UserProfile.Summary);
+                Assert.Equal(new[] { "Hello from the test", "http://127.0.0.1/me", "/pics/me.png" },
+                    new[] { loaded.UserProfile.Summary, loaded.UserProfile.URL, loaded.UserProfile.PictureFile });
+                Assert.Equal(new[] { "1001", "session-key", "session-secret", "token" },
+                    new[] { loaded.FacebookSession.UserID, loaded.FacebookSession.SessionKey, loaded.FacebookSession.Secret, loaded.FacebookSession.AuthToken });
                 // the password never goes to the file: a new config has the built-in one
                 Assert.Equal(new QuaderiaConfig().GetString("password"), loaded.GetString("password"));
             }

@@ -13,15 +13,40 @@ namespace Quaderia.Tests.Client
         private static ResultItem[] Files(params string[] names)
         {
             Data data = new Data(new XmlDocument());
-            List<ResultItem> items = new List<ResultItem>();
             foreach (string name in names)
-            {
-                ResultItem item = data.AddResultItem();
-                item.AddField("name", FieldType.text_single, null, name, null);
-                item.AddField("url", FieldType.text_single, null, "/Files/" + name, null);
-                items.Add(item);
-            }
-            return items.ToArray();
+                Item(data, "name", name, "url", "/Files/" + name);
+            return data.GetResultItems();
+        }
+
+        private static void Item(Data data, params string[] varValuePairs)
+        {
+            ResultItem item = data.AddResultItem();
+            for (int i = 0; i < varValuePairs.Length; i += 2)
+                item.AddField(varValuePairs[i], FieldType.text_single, null, varValuePairs[i + 1], null);
+        }
+
+        [Fact]
+        public void RowsLoadTheirFieldsFromTheResultItemsAndASongWithoutTitleShowsItsName()
+        {
+            JID bob = new JID("fa_1002@quaderia.example/Quaderia");
+            Data music = new Data(new XmlDocument());
+            Item(music, "title", "Blue", "author", "Band", "album", "First", "genre", "Jazz", "url", "/Music/blue.mp3");
+            Item(music, "name", "untitled.mp3", "url", "/Music/untitled.mp3");
+            ResultsPerPeerList<MusicResultItem> songs = new ResultsPerPeerList<MusicResultItem>();
+            songs.UpdateForPeer(bob, "Bob", "h1", music.GetResultItems());
+
+            MusicResultItem blue = (MusicResultItem)songs.GetForPeer(bob)[0];
+            Assert.Equal(new[] { "Blue", "Band", "First", "Jazz", "/Music/blue.mp3", "Bob" },
+                new[] { blue.Title, blue.Author, blue.Album, blue.Genre, blue.URL, blue.PeerNickname });
+            MusicResultItem untitled = (MusicResultItem)songs.GetForPeer(bob)[1];
+            Assert.Equal("untitled.mp3", untitled.Title);
+            Assert.Null(untitled.Author);
+
+            Data files = new Data(new XmlDocument());
+            Item(files, "name", "notes.txt", "bytes", "42", "url", "/Files/notes.txt");
+            FileResultItem notes = new FileResultItem();
+            notes.Load(bob, "Bob", files.GetResultItems()[0]);
+            Assert.Equal(new[] { "notes.txt", "42", "/Files/notes.txt" }, new[] { notes.FileName, notes.Bytes, notes.URL });
         }
 
         [Fact]
