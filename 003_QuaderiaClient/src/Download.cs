@@ -214,7 +214,8 @@ namespace Quaderia.Client
 			try
 			{
 				string dir = new System.IO.FileInfo(m_localFile).Directory.FullName;
-				System.Diagnostics.Process.Start("explorer.exe", dir);
+				// Mono has no explorer.exe on Unix: hand the folder to the desktop's opener there.
+				System.Diagnostics.Process.Start(System.Environment.OSVersion.Platform == System.PlatformID.Unix ? "xdg-open" : "explorer.exe", dir);
 			}
 			catch (System.Exception)
 			{

@@ -731,7 +731,8 @@ namespace Quaderia.Client
                 {
                     // The path is quoted so folders with spaces open correctly. Any failure is
                     // ignored.
-                    System.Diagnostics.Process.Start("explorer.exe", "\"" + localDirInfo.FullName + "\"");
+                    // Mono has no explorer.exe on Unix: hand the folder to the desktop's opener there.
+                    System.Diagnostics.Process.Start(Environment.OSVersion.Platform == PlatformID.Unix ? "xdg-open" : "explorer.exe", "\"" + localDirInfo.FullName + "\"");
                 }
             }
             catch (Exception)

@@ -820,6 +820,9 @@ namespace Quaderia.Client
 
         private void Main_Shown(object sender, EventArgs e)
         {
+            // Mono raises Resize while the form is still hidden: set the tray menu for the shown window.
+            Main_Resize(sender, e);
+
             // bring up setup wizard if we need to configure defaults
 
             bool configFileExists = System.IO.File.Exists(QuaderiaConfig.RootConfigDir + "Settings\\settings.xml");

@@ -725,6 +725,13 @@ namespace Quaderia.Client
             // The hash is reset, so the peer's next local presence fetches the list again.
             m_music.UpdateForPeer(node.JID, node.Nickname, null, new ResultItem[0]);
             m_musicForSearch.UpdateForPeer(node.JID, node.Nickname, null, new ResultItem[0]);
+            // The peer's tab is bound to the list emptied in place: bind it again, as the list answer does.
+            MusicControl ctl = FindOrGenerateTabForPeer(node.JID, node.Nickname, false, false);
+            if (ctl != null)
+            {
+                ctl.DataSource = null;
+                ctl.DataSource = m_music.GetForPeer(node.JID);
+            }
         }
 
         #endregion
