@@ -23,8 +23,9 @@ shift
 PROFILES=${QUADERIA_PROFILES:-$HOME/.quaderia-profiles}
 PROFILE_HOME=$PROFILES/$PROFILE
 FB_PORT=${QUADERIA_FACEBOOK_PORT:-8085}
-XMPP_DOMAIN=${QUADERIA_XMPP_DOMAIN:-quaderia.example}
-XMPP_PORT=${QUADERIA_XMPP_PORT:-5222}
+# prosody's domain and port (tools/prosody/prosody.cfg.lua)
+XMPP_DOMAIN=quaderia.example
+XMPP_PORT=5222
 EXE=$ROOT/003_QuaderiaClient/bin/Debug/net48/Quaderia.exe
 FB_EXE=$ROOT/stubs/FacebookServer/bin/Debug/net48/FacebookServer.exe
 mkdir -p "$PROFILES"

@@ -8,7 +8,7 @@ namespace Quaderia.ClientGUI
     /// of the program keeps its main window handle, so that a later launch can bring that window
     /// forward.
     /// </summary>
-    public class MemoryMappedFile : IDisposable
+    public class MemoryMappedFile
     {
         public enum FileAccess { ReadOnly, ReadWrite }
 
@@ -45,12 +45,6 @@ namespace Quaderia.ClientGUI
         {
             m_view.Write(0, handle.ToInt64());
             m_view.Flush();
-        }
-
-        public void Dispose()
-        {
-            m_view.Dispose();
-            m_map.Dispose();
         }
     }
 }

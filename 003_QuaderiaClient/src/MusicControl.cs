@@ -16,7 +16,6 @@ namespace Quaderia.Client
 		private System.Windows.Forms.DataGridViewTextBoxColumn URL;
 		private System.Windows.Forms.DataGridViewTextBoxColumn PeerJID;
 
-		private Main m_parent;
 		private MusicTabsControl m_parentTabs;
 
 		public MusicControl()
@@ -151,9 +150,8 @@ namespace Quaderia.Client
 			this.ResumeLayout(false);
 		}
 
-		public void Init(Main parent, MusicTabsControl parentTabs)
+		public void Init(MusicTabsControl parentTabs)
 		{
-			m_parent = parent;
 			m_parentTabs = parentTabs;
 		}
 

@@ -342,9 +342,9 @@ namespace Quaderia.Client
             m_parent.Roster.OnFriendAroundRemoved += new RosterTreeNodeHandler(m_roster_OnFriendAroundRemoved);
             m_parent.Roster.OnOtherAroundRemoved += new RosterTreeNodeHandler(m_roster_OnOtherAroundRemoved);
 
-            m_everyMusic.Init(parent, this);
-            m_myMusic.Init(parent, this);
-            m_searchMusic.Init(parent, this);
+            m_everyMusic.Init(this);
+            m_myMusic.Init(this);
+            m_searchMusic.Init(this);
         }
 
         [Category("Misc"), Description("An ImageList for tabs with two values in it - tab at 0 and tab-selected at 1.")]
@@ -393,7 +393,7 @@ namespace Quaderia.Client
                 tabForPeer.SuspendLayout();
                 int musicTabIndex = m_tabs.Controls.Count;
                 MusicControl musicBox = new MusicControl();
-                musicBox.Init(m_parent, this);
+                musicBox.Init(this);
                 musicBox.Name = music;
                 musicBox.AutoSizeMode = AutoSizeMode.GrowAndShrink;
                 musicBox.Dock = DockStyle.Fill;

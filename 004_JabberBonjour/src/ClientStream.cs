@@ -76,14 +76,11 @@ namespace Quaderia.JabberBonjour
 		}
 
 		/// <summary>
-		/// Ends the client's stream and the central server's session.
+		/// Ends the client's stream and (through m_ss_OnClosed) the central server's session.
 		/// </summary>
 		public void Close()
 		{
 			m_ss.Close();
-			JabberClient up = m_sasl.Upstream;
-			if (up != null)
-				up.Close();
 		}
 
 		#region Stream handling (reader thread)

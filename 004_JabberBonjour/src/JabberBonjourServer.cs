@@ -623,7 +623,7 @@ namespace Quaderia.JabberBonjour
 			JID jid;
 			try
 			{
-				jid = new JID(info.GetTxt("jid") != null && info.GetTxt("jid") != "" ? info.GetTxt("jid") : info.Name);
+				jid = new JID(TxtValue(info, "jid") ?? info.Name);
 			}
 			catch (FormatException)
 			{

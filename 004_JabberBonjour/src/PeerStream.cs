@@ -66,11 +66,6 @@ namespace Quaderia.JabberBonjour
 			get { return m_remote; }
 		}
 
-		public bool Outgoing
-		{
-			get { return m_outgoing; }
-		}
-
 		public bool Closed
 		{
 			get { return m_ss.Closed; }

@@ -85,8 +85,7 @@ namespace Quaderia.JabberBonjour
 			jc.OnAuthenticate += delegate(object sender) { ok = true; done.Set(); };
 			jc.OnAuthError += delegate(object sender, jabber.protocol.client.IQ iq) { refused = true; done.Set(); };
 			jc.OnDisconnect += delegate(object sender) { done.Set(); };
-			if (m_onProtocol != null)
-				jc.OnProtocol += m_onProtocol;
+			jc.OnProtocol += m_onProtocol;
 			jc.Connect();
 
 			if (!done.WaitOne(LOGIN_TIMEOUT_MS) || !ok)

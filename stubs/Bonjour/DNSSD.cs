@@ -46,7 +46,6 @@ namespace Bonjour
 		public string RegType { get { return m_regType; } }
 		public string Host { get { return m_host; } }
 		public int Port { get { return m_port; } }
-		public Dictionary<string, string> Txt { get { return m_txt; } }
 
 		internal int AlivePort { get { return m_alivePort; } }
 
@@ -165,11 +164,6 @@ namespace Bonjour
 			reg.m_alive.BeginAcceptSocket(new AsyncCallback(reg.OnAccept), null);
 			reg.WriteFile();
 			return reg;
-		}
-
-		public ServiceInfo Info
-		{
-			get { return m_info; }
 		}
 
 		/// <summary>

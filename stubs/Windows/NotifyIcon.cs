@@ -120,13 +120,7 @@ namespace MattGriffith.Windows.Forms
 
         public void RestoreFromTray(IntPtr handle)
         {
-            Form form = Control.FromHandle(handle) as Form;
-            if (form == null)
-                return;
-            form.Show();
-            if (form.WindowState == FormWindowState.Minimized)
-                form.WindowState = FormWindowState.Normal;
-            form.Activate();
+            Quaderia.ClientGUI.WinFunctionUtils.ShowWindow(handle);
         }
 
         protected override void Dispose(bool disposing)

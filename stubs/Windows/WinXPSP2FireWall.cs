@@ -33,14 +33,6 @@ namespace Quaderia.Installer
             }
         }
 
-        /// <summary>
-        /// Lines "path|friendly name" of the applications allowed through.
-        /// </summary>
-        public string[] AuthorizedApplications
-        {
-            get { return m_apps.ToArray(); }
-        }
-
         public void AddApplication(string imageFileName, string friendlyName)
         {
             RemoveFromList(imageFileName);

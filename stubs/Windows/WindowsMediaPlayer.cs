@@ -40,7 +40,6 @@ namespace WMPLib
         private int m_openId;
         private bool m_loaded;
         private bool m_playWhenLoaded;
-        private bool m_autoStart = true;
         private double m_duration;
         private double m_basePosition;
         private int m_volume = 50;
@@ -70,12 +69,6 @@ namespace WMPLib
         {
             get { return m_url; }
             set { Open(value); }
-        }
-
-        public bool AutoStart
-        {
-            get { return m_autoStart; }
-            set { m_autoStart = value; }
         }
 
         public double Duration
@@ -115,11 +108,6 @@ namespace WMPLib
         public int PlayState
         {
             get { return m_state; }
-        }
-
-        public string Error
-        {
-            get { return m_error; }
         }
 
         #endregion
@@ -217,7 +205,7 @@ namespace WMPLib
                 openId = ++m_openId;
                 m_url = (url == null || url == "") ? null : url;
                 m_loaded = false;
-                m_playWhenLoaded = m_autoStart;
+                m_playWhenLoaded = true;
                 m_duration = 0;
                 m_basePosition = 0;
                 m_error = null;

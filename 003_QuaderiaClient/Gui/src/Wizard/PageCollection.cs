@@ -34,31 +34,9 @@ namespace Quaderia.Gui.Wizard
                 Add(page);
         }
 
-        public int IndexOf(WizardPage page)
-        {
-            return this.List.IndexOf(page);
-        }
-
-        public bool Contains(WizardPage page)
-        {
-            return this.List.Contains(page);
-        }
-
         protected override void OnInsertComplete(int index, object value)
         {
             base.OnInsertComplete(index, value);
-            m_owner.PagesChanged();
-        }
-
-        protected override void OnRemoveComplete(int index, object value)
-        {
-            base.OnRemoveComplete(index, value);
-            m_owner.PagesChanged();
-        }
-
-        protected override void OnClearComplete()
-        {
-            base.OnClearComplete();
             m_owner.PagesChanged();
         }
     }

@@ -12,9 +12,4 @@ namespace bedrock
     /// An exception was raised (network or parse error).
     /// </summary>
     public delegate void ExceptionHandler(object sender, Exception ex);
-
-    /// <summary>
-    /// Text was read or written on a stream.
-    /// </summary>
-    public delegate void TextHandler(object sender, string txt);
 }

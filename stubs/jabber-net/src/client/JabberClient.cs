@@ -24,13 +24,13 @@ namespace jabber.client
     /// <summary>
     /// The answer to an IQ sent with BeginIQ.
     /// </summary>
-    public delegate void IqCB(object sender, IQ iq, object data);
+    internal delegate void IqCB(object sender, IQ iq);
 
     /// <summary>
     /// XMPP client. Settings through the properties or the indexer ("network_host", "to", "port",
-    /// "user", "password", "resource", "plaintext", "priority", "auto_presence", "auto_reconnect",
-    /// "auto_tls"). Events are raised on InvokeControl's thread when it is set, else on the reader
-    /// thread; OnStreamInit is raised before anything is parsed.
+    /// "user", "password", "resource", "plaintext", "auto_presence", "auto_reconnect", "auto_tls").
+    /// Events are raised on InvokeControl's thread when it is set, else on the reader thread;
+    /// OnStreamInit is raised before anything is parsed.
     /// </summary>
     public class JabberClient : Component
     {
@@ -46,11 +46,10 @@ namespace jabber.client
         private bool m_authFailed;
         private JID m_jid;
         private System.Threading.Timer m_reconnect;
-        private Dictionary<string, KeyValuePair<IqCB, object>> m_pending = new Dictionary<string, KeyValuePair<IqCB, object>>();
+        private Dictionary<string, IqCB> m_pending = new Dictionary<string, IqCB>();
         private string m_bindID;
         private string m_sessionID;
 
-        public event bedrock.ObjectHandler OnConnect;
         public event bedrock.ObjectHandler OnAuthenticate;
         public event IQHandler OnAuthError;
         public event StreamHandler OnStreamInit;
@@ -63,8 +62,6 @@ namespace jabber.client
         public event ProtocolHandler OnProtocol;
         public event bedrock.ObjectHandler OnDisconnect;
         public event bedrock.ExceptionHandler OnError;
-        public event bedrock.TextHandler OnReadText;
-        public event bedrock.TextHandler OnWriteText;
 
         // The managers' hooks run before the public events, so their state is current in them.
         internal event bedrock.ObjectHandler OnBeforeAuthenticate;
@@ -81,7 +78,6 @@ namespace jabber.client
             m_props["password"] = null;
             m_props["resource"] = null;
             m_props["plaintext"] = false;
-            m_props["priority"] = 0;
             m_props["auto_presence"] = true;
             m_props["auto_reconnect"] = -1F;
             m_props["auto_tls"] = true;
@@ -198,12 +194,6 @@ namespace jabber.client
             set { this["auto_reconnect"] = value; }
         }
 
-        public int Priority
-        {
-            get { return IntProp("priority"); }
-            set { this["priority"] = value; }
-        }
-
         public X509Certificate2 LocalCertificate
         {
             get { return this["local_cert"] as X509Certificate2; }
@@ -264,11 +254,11 @@ namespace jabber.client
                 old.Close();
 
             ElementStream parser = new ElementStream(new XmlDocument());
-            FireSync(delegate
+            Post(delegate
             {
                 if (OnStreamInit != null)
                     OnStreamInit(this, parser);
-            });
+            }, true);
 
             string host = NetworkHost;
             if (string.IsNullOrEmpty(host))
@@ -311,13 +301,6 @@ namespace jabber.client
             ss.OnElement += new ProtocolHandler(ss_OnElement);
             ss.OnClosed += new bedrock.ObjectHandler(ss_OnClosed);
             ss.OnError += new bedrock.ExceptionHandler(ss_OnError);
-            ss.OnReadText += new bedrock.TextHandler(ss_OnReadText);
-            ss.OnWriteText += new bedrock.TextHandler(ss_OnWriteText);
-            Post(delegate
-            {
-                if (OnConnect != null)
-                    OnConnect(this);
-            });
             ss.WriteStreamHeader(jabber.protocol.Uri.CLIENT, Server, null, null);
             ss.Run();
         }
@@ -341,24 +324,18 @@ namespace jabber.client
 
         public void Write(XmlElement elem)
         {
-            Write(elem.OuterXml);
-        }
-
-        public void Write(string xml)
-        {
             StanzaStream ss = m_stream;
             if (ss != null)
-                ss.Write(xml);
+                ss.Write(elem);
         }
 
         /// <summary>
         /// Send an IQ; its result or error goes to cb (on the events' thread) instead of OnIQ.
         /// </summary>
-        public void BeginIQ(IQ iq, IqCB cb, object data)
+        internal void BeginIQ(IQ iq, IqCB cb)
         {
-            if (cb != null)
-                lock (m_pending)
-                    m_pending[iq.ID] = new KeyValuePair<IqCB, object>(cb, data);
+            lock (m_pending)
+                m_pending[iq.ID] = cb;
             Write(iq);
         }
         #endregion
@@ -395,42 +372,27 @@ namespace jabber.client
 
         #region Events' thread
         /// <summary>
-        /// Run on InvokeControl's thread, in order; directly when there is none (or it has no
-        /// window handle yet).
+        /// Run on InvokeControl's thread, in order (wait: before returning); directly when there is
+        /// none (or it has no window handle yet).
         /// </summary>
-        private void Post(System.Windows.Forms.MethodInvoker a)
+        private void Post(System.Windows.Forms.MethodInvoker a, bool wait = false)
         {
             ISynchronizeInvoke inv = m_invoke;
             System.Windows.Forms.Control ctl = inv as System.Windows.Forms.Control;
-            // Only other threads post here, so no InvokeRequired check (Mono's can answer false
-            // on another thread right after the window is created).
+            // No InvokeRequired check: Mono's can answer false on another thread right after the
+            // window is created (Invoke on the window's own thread runs at once anyway).
             if (inv != null && (ctl == null || ctl.IsHandleCreated))
             {
                 try
                 {
-                    inv.BeginInvoke(a, null);
+                    if (wait)
+                        inv.Invoke(a, null);
+                    else
+                        inv.BeginInvoke(a, null);
                 }
                 catch (InvalidOperationException)
                 {
                     // The window is gone.
-                }
-                return;
-            }
-            a();
-        }
-
-        private void FireSync(System.Windows.Forms.MethodInvoker a)
-        {
-            ISynchronizeInvoke inv = m_invoke;
-            System.Windows.Forms.Control ctl = inv as System.Windows.Forms.Control;
-            if (inv != null && (ctl == null || ctl.IsHandleCreated))
-            {
-                try
-                {
-                    inv.Invoke(a, null);
-                }
-                catch (InvalidOperationException)
-                {
                 }
                 return;
             }
@@ -529,11 +491,7 @@ namespace jabber.client
                 if (OnBeforeAuthenticate != null)
                     OnBeforeAuthenticate(this);
                 if (AutoPresence)
-                {
-                    Presence p = new Presence(m_doc);
-                    p.Priority = Priority.ToString();
-                    Write(p);
-                }
+                    Write(new Presence(m_doc));
                 if (OnAuthenticate != null)
                     OnAuthenticate(this);
             });
@@ -586,18 +544,6 @@ namespace jabber.client
                     OnError(this, ex);
             });
         }
-
-        private void ss_OnReadText(object sender, string txt)
-        {
-            if (OnReadText != null)
-                OnReadText(this, txt);
-        }
-
-        private void ss_OnWriteText(object sender, string txt)
-        {
-            if (OnWriteText != null)
-                OnWriteText(this, txt);
-        }
         #endregion
 
         #region Dispatch (events' thread)
@@ -608,7 +554,7 @@ namespace jabber.client
                 IQ iq = (IQ)p;
                 if ((iq.Type == IQType.result || iq.Type == IQType.error) && iq.ID != null)
                 {
-                    KeyValuePair<IqCB, object> cb;
+                    IqCB cb;
                     bool found;
                     lock (m_pending)
                     {
@@ -618,7 +564,7 @@ namespace jabber.client
                     }
                     if (found)
                     {
-                        cb.Key(this, iq, cb.Value);
+                        cb(this, iq);
                         return;
                     }
                 }

@@ -82,14 +82,6 @@ namespace jabber.client
         }
 
         /// <summary>
-        /// Is that full JID, or any resource of that bare JID, available?
-        /// </summary>
-        public bool IsAvailable(JID jid)
-        {
-            return this[jid] != null;
-        }
-
-        /// <summary>
         /// The presence of that full JID, or for a bare JID the one of its resources with the highest
         /// priority (the latest among equals); null when offline.
         /// </summary>
@@ -111,19 +103,6 @@ namespace jabber.client
                     return best;
                 }
             }
-        }
-
-        /// <summary>
-        /// Every available presence of that bare JID's resources.
-        /// </summary>
-        public Presence[] GetAll(JID jid)
-        {
-            List<Presence> ret = new List<Presence>();
-            lock (m_items)
-                foreach (KeyValuePair<JID, Presence> kv in m_items)
-                    if (kv.Key.BareJID == jid.BareJID)
-                        ret.Add(kv.Value);
-            return ret.ToArray();
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for jabber-net's jabber.client.RosterManager (the jabber-net library is not available
 // here): the user's roster on the server.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using jabber.protocol.client;
@@ -17,17 +16,12 @@ namespace jabber.client
     /// <summary>
     /// Fetches the roster at login and follows the server's changes (roster pushes). Add, Modify and
     /// Remove ask the server; the change comes back as OnRosterItem once the server made it.
-    /// Enumerates the current Items.
     /// </summary>
-    public class RosterManager : Component, IEnumerable
+    public class RosterManager : Component
     {
         private JabberClient m_client;
         private Dictionary<string, Item> m_items = new Dictionary<string, Item>();
 
-        /// <summary>
-        /// The full roster is about to be delivered.
-        /// </summary>
-        public event bedrock.ObjectHandler OnRosterBegin;
         public event RosterItemHandler OnRosterItem;
         /// <summary>
         /// The full roster has been delivered.
@@ -73,17 +67,6 @@ namespace jabber.client
                 lock (m_items)
                     return m_items.TryGetValue(jid.Bare.ToLowerInvariant(), out i) ? i : null;
             }
-        }
-
-        public int Count
-        {
-            get { lock (m_items) return m_items.Count; }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            lock (m_items)
-                return new List<Item>(m_items.Values).GetEnumerator();
         }
 
         /// <summary>
@@ -137,18 +120,16 @@ namespace jabber.client
         {
             RosterIQ riq = new RosterIQ(m_client.Document);
             riq.Type = IQType.get;
-            m_client.BeginIQ(riq, new IqCB(GotRoster), null);
+            m_client.BeginIQ(riq, new IqCB(GotRoster));
         }
 
-        private void GotRoster(object sender, IQ iq, object data)
+        private void GotRoster(object sender, IQ iq)
         {
             Roster r = iq.Query as Roster;
             if (iq.Type != IQType.result || r == null)
                 return;
             lock (m_items)
                 m_items.Clear();
-            if (OnRosterBegin != null)
-                OnRosterBegin(this);
             foreach (Item i in r.GetItems())
                 Update(i);
             if (OnRosterEnd != null)

@@ -41,10 +41,6 @@ namespace jabber.connection
         /// </summary>
         public event ProtocolHandler OnElement;
         /// <summary>
-        /// The peer ended its stream (&lt;/stream:stream&gt;).
-        /// </summary>
-        public event bedrock.ObjectHandler OnStreamEnd;
-        /// <summary>
         /// The connection is closed (by either side, or after an error); raised once.
         /// </summary>
         public event bedrock.ObjectHandler OnClosed;
@@ -52,8 +48,6 @@ namespace jabber.connection
         /// A read, write or parse error; the connection is closed after it.
         /// </summary>
         public event bedrock.ExceptionHandler OnError;
-        public event bedrock.TextHandler OnReadText;
-        public event bedrock.TextHandler OnWriteText;
 
         public StanzaStream(Socket sock) : this(new NetworkStream(sock, true), null)
         {
@@ -98,11 +92,6 @@ namespace jabber.connection
             get { return m_parser.Document; }
         }
 
-        public Socket Socket
-        {
-            get { return m_socket; }
-        }
-
         public bool Closed
         {
             get { return m_closed != 0; }
@@ -132,8 +121,6 @@ namespace jabber.connection
                     int n = m_stream.Read(buf, 0, buf.Length);
                     if (n <= 0)
                         break;
-                    if (OnReadText != null)
-                        OnReadText(this, s_utf8.GetString(buf, 0, n));
                     m_parser.Push(buf, 0, n);
                 }
             }
@@ -195,8 +182,6 @@ namespace jabber.connection
                     m_stream.Write(b, 0, b.Length);
                     m_stream.Flush();
                 }
-                if (OnWriteText != null)
-                    OnWriteText(this, xml);
             }
             catch (Exception ex)
             {
@@ -255,8 +240,6 @@ namespace jabber.connection
 
         private void m_parser_OnDocumentEnd(object sender)
         {
-            if (OnStreamEnd != null)
-                OnStreamEnd(this);
             Close(true);
         }
     }

@@ -16,7 +16,6 @@ namespace jabber.protocol
         public const string CLIENT = "jabber:client";
         public const string SERVER = "jabber:server";
         public const string SASL = "urn:ietf:params:xml:ns:xmpp-sasl";
-        public const string START_TLS = "urn:ietf:params:xml:ns:xmpp-tls";
         public const string BIND = "urn:ietf:params:xml:ns:xmpp-bind";
         public const string SESSION = "urn:ietf:params:xml:ns:xmpp-session";
         public const string STREAMS_ERROR = "urn:ietf:params:xml:ns:xmpp-streams";

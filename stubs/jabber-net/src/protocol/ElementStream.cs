@@ -62,11 +62,6 @@ namespace jabber.protocol
             m_factory.AddType(pf);
         }
 
-        public void AddType(string localName, string ns, Type t)
-        {
-            m_factory.AddType(localName, ns, t);
-        }
-
         /// <summary>
         /// Forget the current stream; the next text is a new stream header. Safe to call from an
         /// event handler: the text after the current element is parsed as the new stream.
@@ -80,14 +75,6 @@ namespace jabber.protocol
             root[""] = "";
             m_ns.Push(root);
             m_reset = true;
-        }
-
-        /// <summary>
-        /// Number of open elements (1 inside the stream root, 0 before it).
-        /// </summary>
-        public int Depth
-        {
-            get { return m_stack.Count; }
         }
 
         public void Push(byte[] buf, int offset, int length)

@@ -70,16 +70,6 @@ namespace jabber.protocol.client
             get { return GetChild("error") as Error; }
             set { ReplaceChild(value, "error", NamespaceURI); }
         }
-
-        /// <summary>
-        /// Exchange To and From (to answer a stanza in place).
-        /// </summary>
-        public void Swap()
-        {
-            JID to = To;
-            To = From;
-            From = to;
-        }
     }
 
     /// <summary>
@@ -103,25 +93,6 @@ namespace jabber.protocol.client
         {
             get { return GetAttribute("type"); }
             set { SetAttribute("type", value); }
-        }
-
-        /// <summary>
-        /// The local name of the defined condition child, null when there is none.
-        /// </summary>
-        public string Condition
-        {
-            get
-            {
-                foreach (XmlNode n in ChildNodes)
-                    if (n is XmlElement && n.NamespaceURI == Uri.STANZAS && n.LocalName != "text")
-                        return n.LocalName;
-                return null;
-            }
-        }
-
-        public string Message
-        {
-            get { return GetElem("text"); }
         }
     }
 

@@ -127,14 +127,6 @@ namespace jabber.protocol.iq
             set { SetAttribute("subscription", value.ToString()); }
         }
 
-        /// <summary>
-        /// "subscribe" while a subscription request is pending, else null.
-        /// </summary>
-        public string Ask
-        {
-            get { string s = GetAttribute("ask"); return (s == "") ? null : s; }
-        }
-
         public Group[] GetGroups()
         {
             List<Group> ret = new List<Group>();
@@ -164,13 +156,6 @@ namespace jabber.protocol.iq
             ng.GroupName = name;
             AppendChild(ng);
             return ng;
-        }
-
-        public void RemoveGroup(string name)
-        {
-            foreach (Group g in GetGroups())
-                if (g.GroupName == name)
-                    RemoveChild(g);
         }
     }
 
@@ -241,14 +226,6 @@ namespace jabber.protocol.iq
             e.SetAttribute("var", var);
             AppendChild(e);
         }
-
-        public bool HasFeature(string var)
-        {
-            foreach (XmlNode n in ChildNodes)
-                if (n is XmlElement && n.LocalName == "feature" && ((XmlElement)n).GetAttribute("var") == var)
-                    return true;
-            return false;
-        }
     }
 
     /// <summary>
@@ -258,11 +235,5 @@ namespace jabber.protocol.iq
     {
         public DiscoItems(XmlDocument doc) : base("query", Uri.DISCO_ITEMS, doc) {}
         public DiscoItems(string prefix, XmlQualifiedName qname, XmlDocument doc) : base(prefix, qname, doc) {}
-
-        public string Node
-        {
-            get { string s = GetAttribute("node"); return (s == "") ? null : s; }
-            set { SetAttribute("node", value); }
-        }
     }
 }

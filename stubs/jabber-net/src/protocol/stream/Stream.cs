@@ -53,11 +53,6 @@ namespace jabber.protocol.stream
             get { return this["session", Uri.SESSION] as Session; }
             set { ReplaceChild(value, "session", Uri.SESSION); }
         }
-
-        public bool StartTLS
-        {
-            get { return this["starttls", Uri.START_TLS] != null; }
-        }
     }
 
     /// <summary>

@@ -100,18 +100,6 @@ namespace jabber.protocol.x
             AppendChild(f);
             return f;
         }
-
-        /// <summary>
-        /// Set the value of the field with that var, adding a text-single field when there is none.
-        /// </summary>
-        public void SetFieldVal(string var, string value)
-        {
-            Field f = GetField(var);
-            if (f == null)
-                AddField(var, FieldType.text_single, null, value, null);
-            else
-                f.Val = value;
-        }
     }
 
     /// <summary>
@@ -136,18 +124,6 @@ namespace jabber.protocol.x
             set { SetAttribute("type", value.ToString()); }
         }
 
-        public string Title
-        {
-            get { return GetElem("title"); }
-            set { SetElem("title", value); }
-        }
-
-        public string Instructions
-        {
-            get { return GetElem("instructions"); }
-            set { SetElem("instructions", value); }
-        }
-
         public string Hash
         {
             get { string s = GetAttribute("hash"); return (s == "") ? null : s; }
@@ -155,24 +131,12 @@ namespace jabber.protocol.x
         }
 
         /// <summary>
-        /// The reported element (field headers of a result), null when there is none.
-        /// </summary>
-        public Reported Reported
-        {
-            get { return GetChild("reported") as Reported; }
-        }
-
-        /// <summary>
-        /// The reported element, added when missing.
+        /// Add the reported element (the field headers of a result).
         /// </summary>
         public Reported AddReported()
         {
-            Reported r = Reported;
-            if (r == null)
-            {
-                r = new Reported(OwnerDocument);
-                AppendChild(r);
-            }
+            Reported r = new Reported(OwnerDocument);
+            AppendChild(r);
             return r;
         }
 
@@ -186,7 +150,7 @@ namespace jabber.protocol.x
         }
 
         /// <summary>
-        /// Add an empty result item (fill it with AddField or SetFieldVal).
+        /// Add an empty result item (fill it with AddField).
         /// </summary>
         public ResultItem AddResultItem()
         {
@@ -274,18 +238,6 @@ namespace jabber.protocol.x
         {
             get { return GetElem("value"); }
             set { SetElem("value", value); }
-        }
-
-        public string[] Vals
-        {
-            get
-            {
-                List<string> ret = new List<string>();
-                foreach (XmlNode n in ChildNodes)
-                    if (n is XmlElement && n.LocalName == "value")
-                        ret.Add(n.InnerText);
-                return ret.ToArray();
-            }
         }
     }
 }
