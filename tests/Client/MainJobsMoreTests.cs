@@ -129,7 +129,8 @@ namespace Quaderia.Tests.Client
             List<string> shown = new List<string>();
             using (WatchBalloons(alice, shown))
             {
-                Main bob = StartUser("bob", "bob@example.com");
+                // Mono shows one balloon a process: Bob's own would close Alice's
+                Main bob = StartUser("bob", "bob@example.com", "<alerts_disabled>True</alerts_disabled>");
                 WaitUntil(() => shown.Contains("Your friend Bob Baker is nearby!"), "the friend near alert");
 
                 // Alice in the tray; Bob's quick break alerts her

@@ -156,7 +156,7 @@ namespace Quaderia.Tests.Client
         /// A fresh config home for the user, with a Facebook session and "name/Files" and
         /// "name/Music" shared; its folder.
         /// </summary>
-        protected string PrepareUser(string name, string email)
+        protected string PrepareUser(string name, string email, string moreSettings = "")
         {
             FacebookSession session = FacebookLogin(email);
             string files = Path.Combine(m_tmp, name, "Files");
@@ -165,7 +165,7 @@ namespace Quaderia.Tests.Client
             Directory.CreateDirectory(files);
             Directory.CreateDirectory(music);
             Directory.CreateDirectory(downloads);
-            string settings = NewHome("<user>fa_" + session.UserID + "</user><download_dir>" + downloads + "</download_dir>");
+            string settings = NewHome("<user>fa_" + session.UserID + "</user><download_dir>" + downloads + "</download_dir>" + moreSettings);
             File.WriteAllText(Path.Combine(settings, "facebook.xml"), "<facebook><secret>" + session.Secret +
                 "</secret><uid>" + session.UserID + "</uid><auth_token>" + session.AuthToken +
                 "</auth_token><session_key>" + session.SessionKey + "</session_key></facebook>");
@@ -179,9 +179,9 @@ namespace Quaderia.Tests.Client
         /// <summary>
         /// A Main of the user's fresh config home (PrepareUser), shown and left to go online on its own.
         /// </summary>
-        protected Main StartUser(string name, string email)
+        protected Main StartUser(string name, string email, string moreSettings = "")
         {
-            PrepareUser(name, email);
+            PrepareUser(name, email, moreSettings);
             Main main = new Main();
             m_mains.Add(main);
             main.Show();
