@@ -178,12 +178,11 @@ namespace Quaderia.Tests.Jabber
 
             rm.Add(peer, "Bee", "Friends");
             Assert.True(changed.WaitOne(Wait), "no add");
-            Item renamed = new Item(m_a.Document);
-            renamed.JID = peer;
-            renamed.Nickname = "Bea";
+            // a rename sends the item again with its groups, as the roster tree does
+            System.Collections.Generic.List<string> groups = new System.Collections.Generic.List<string>();
             foreach (Group g in rm[peer].GetGroups())
-                renamed.AddGroup(g.GroupName);
-            rm.Modify(renamed);
+                groups.Add(g.GroupName);
+            rm.Add(peer, "Bea", groups.ToArray());
             Assert.True(changed.WaitOne(Wait), "no change");
             m_a.Close();
 

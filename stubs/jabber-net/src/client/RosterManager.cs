@@ -87,23 +87,6 @@ namespace jabber.client
         }
 
         /// <summary>
-        /// Change an item: send it as given (JID, nickname, groups). The item may come from this
-        /// manager; it is copied, so this manager's state changes only when the server answers.
-        /// </summary>
-        public void Modify(Item item)
-        {
-            RosterIQ riq = new RosterIQ(m_client.Document);
-            riq.Type = IQType.set;
-            Item i = riq.Instruction.AddItem();
-            i.JID = item.JID.BareJID;
-            if (item.Nickname != null)
-                i.Nickname = item.Nickname;
-            foreach (Group g in item.GetGroups())
-                i.AddGroup(g.GroupName);
-            m_client.Write(riq);
-        }
-
-        /// <summary>
         /// Remove an item from the roster.
         /// </summary>
         public void Remove(JID jid)
