@@ -5,8 +5,9 @@
 # tests' rosters and sessions stay apart from the sample users').
 # Usage: tools/prosody.sh start|stop
 cd "$(dirname "$0")"
-CFG="$PWD/prosody/prosody.cfg.lua"
 DIR=/tmp/quaderia-prosody
+# prosody reads a copy in its own folder: the prosody user may not read this checkout.
+CFG=$DIR/prosody.cfg.lua
 PID=$DIR/prosody.pid
 HOST=quaderia.example
 PASSWORD=DEFAULT_PASSWORD_PLACEHOLDER
@@ -26,6 +27,7 @@ start)
         exit 0
     fi
     mkdir -p "$DIR/data" "$DIR/certs"
+    cp prosody/prosody.cfg.lua "$CFG"
     if [ "$(id -u)" = 0 ] && id prosody >/dev/null 2>&1; then
         # prosody and prosodyctl drop root for the prosody user.
         chown -R prosody: "$DIR"
