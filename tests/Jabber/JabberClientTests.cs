@@ -101,7 +101,7 @@ namespace Quaderia.Tests.Jabber
             Assert.False(authenticated);
             Assert.False(m_a.IsAuthenticated);
             Assert.Equal(IQType.error, error.Type);
-            Assert.Equal("not-authorized", ((jabber.protocol.stream.Failure)error["failure", jabber.protocol.Uri.SASL]).Condition);
+            Assert.Equal("not-authorized", ((jabber.protocol.stream.Failure)error["failure", jabber.protocol.Uri.SASL]).FirstChild.LocalName);
         }
 
         [Fact]
@@ -197,8 +197,7 @@ namespace Quaderia.Tests.Jabber
             Item item = again[peer];
             Assert.NotNull(item);
             Assert.Equal("Bea", item.Nickname);
-            Assert.True(item.HasGroup("Friends"));
-            Assert.Single(item.GetGroups());
+            Assert.Equal("Friends", Assert.Single(item.GetGroups()).GroupName);
 
             again.Remove(peer);
         }

@@ -136,14 +136,6 @@ namespace jabber.protocol.iq
             return ret.ToArray();
         }
 
-        public bool HasGroup(string name)
-        {
-            foreach (Group g in GetGroups())
-                if (g.GroupName == name)
-                    return true;
-            return false;
-        }
-
         /// <summary>
         /// Add the item to a group (once).
         /// </summary>

@@ -201,17 +201,6 @@ namespace jabber.protocol.stream
         {
             AppendChild(doc.CreateElement(condition, Uri.SASL));
         }
-
-        public string Condition
-        {
-            get
-            {
-                foreach (XmlNode n in ChildNodes)
-                    if (n is XmlElement && n.LocalName != "text")
-                        return n.LocalName;
-                return null;
-            }
-        }
     }
 
     /// <summary>
