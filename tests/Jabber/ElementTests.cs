@@ -55,6 +55,8 @@ namespace Quaderia.Tests.Jabber
             PrivacyItem item = new PrivacyItem(new XmlDocument());
             item.Flags = PrivacyStanzaFlags.message | PrivacyStanzaFlags.presence_in;
             Assert.Equal("message,presence-in", ChildNames(item));
+            // in the privacy namespace, as the server reads them
+            Assert.Equal("<item xmlns=\"jabber:iq:privacy\"><message /><presence-in /></item>", item.OuterXml);
             Assert.Equal(PrivacyStanzaFlags.message | PrivacyStanzaFlags.presence_in, item.Flags);
 
             item.Flags = PrivacyStanzaFlags.iq;

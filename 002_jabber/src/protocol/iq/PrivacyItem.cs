@@ -215,22 +215,22 @@ namespace jabber.protocol.iq
 					XmlElement e = null;
 					if ((value & PrivacyStanzaFlags.message) != 0)
 					{
-						e = OwnerDocument.CreateElement(null, "message", null);
+						e = OwnerDocument.CreateElement(null, "message", this.NamespaceURI);
 						this.AppendChild(e);
 					}
 					if ((value & PrivacyStanzaFlags.iq) != 0)
 					{
-						e = OwnerDocument.CreateElement(null, "iq", null);
+						e = OwnerDocument.CreateElement(null, "iq", this.NamespaceURI);
 						this.AppendChild(e);
 					}
 					if ((value & PrivacyStanzaFlags.presence_in) != 0)
 					{
-						e = OwnerDocument.CreateElement(null, "presence-in", null);
+						e = OwnerDocument.CreateElement(null, "presence-in", this.NamespaceURI);
 						this.AppendChild(e);
 					}
 					if ((value & PrivacyStanzaFlags.presence_out) != 0)
 					{
-						e = OwnerDocument.CreateElement(null, "presence-out", null);
+						e = OwnerDocument.CreateElement(null, "presence-out", this.NamespaceURI);
 						this.AppendChild(e);
 					}
 
