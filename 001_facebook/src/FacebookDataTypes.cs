@@ -168,10 +168,9 @@ namespace facebook
 		}
 		public bool Attending {
 			get {
-				// Reads the "name" child, so this is true for any event that carries a name, not
-				// only ones with an attendance element.
-				XmlElement col = m_elem["name"];
-				if (col != null)
+				// The user's answer to the invitation: "attending", "unsure", "declined" or "not_replied".
+				XmlElement col = m_elem["rsvp_status"];
+				if (col != null && col.InnerText == "attending")
 					return true;
 				else
 					return false;

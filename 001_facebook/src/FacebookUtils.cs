@@ -20,7 +20,9 @@ namespace facebook
         public static DateTime FacebookToLocalDateTime(string facebookDateTime)
         {
             double secsFromEpoch;
-            double.TryParse(facebookDateTime, out secsFromEpoch);
+            // An empty or unreadable time is no time, as a missing one is for the callers.
+            if (!double.TryParse(facebookDateTime, out secsFromEpoch))
+                return DateTime.MinValue;
             
             // For example "86400" gives 2 January 1970 00:00 UTC before conversion to local time.
             DateTime dateTimeUtc = g_epochDate.AddSeconds(secsFromEpoch);
@@ -30,13 +32,13 @@ namespace facebook
         }
             
         /// <summary>
-        /// ToUniversalTime treats an Unspecified kind as local; fractional seconds come out as a
-        /// decimal in the current culture.
+        /// ToUniversalTime treats an Unspecified kind as local; the result is whole seconds, written
+        /// the same in every culture.
         /// </summary>
         public static string LocalToFacebookDateTime(DateTime localDateTime)
         {
             TimeSpan diff = localDateTime.ToUniversalTime().Subtract(g_epochDate);
-            return diff.TotalSeconds.ToString();
+            return ((long)diff.TotalSeconds).ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
         
         /// <summary>
@@ -138,17 +140,16 @@ namespace facebook
         }
 
         /// <summary>
-        /// Subject and message are appended unencoded and only when non-empty, so spaces or
-        /// ampersands in them change the query.
+        /// Subject and message are appended, escaped, only when non-empty.
         /// </summary>
         public static string MessageURL(string id, string apiKey, string subj, string msg)
         {
             // example http://www.facebook.com/message.php?uid=<USERID>&api_key=<YOUR_APIKEY>&subject=<SUBJECT>&msg=<MSG>
             string url =  g_regularServer + string.Format("/message.php?uid={0}&api_key={1}", id, apiKey);
             if (subj != null && subj != "")
-                url += ("&subject=" + subj);
+                url += ("&subject=" + Uri.EscapeDataString(subj));
             if (msg != null && msg != "")
-                url += ("&msg=" + msg);
+                url += ("&msg=" + Uri.EscapeDataString(msg));
             return url;
         }
 
