@@ -255,7 +255,7 @@ namespace Quaderia.Client
                             }
 
                             String url = oob.Url;
-                            if (null != url && !url.StartsWith("http://"))
+                            if (null != url && !url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                             {
                                 String rootUrl = m_parent.Server.RootUrlForPeer(peerJID);
                                 if (rootUrl == null)

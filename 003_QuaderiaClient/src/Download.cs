@@ -37,7 +37,17 @@ namespace Quaderia.Client
 			{
 				components.Dispose();
 			}
+			if (disposing)
+				m_wc.Dispose();
 			base.Dispose(disposing);
+		}
+
+		protected override void OnFormClosed(System.Windows.Forms.FormClosedEventArgs e)
+		{
+			// Closing the dialog in any way while the transfer runs cancels it, as Cancel does.
+			if (m_cancel.Enabled)
+				m_cancel_Click(this, e);
+			base.OnFormClosed(e);
 		}
 
 		private void InitializeComponent()

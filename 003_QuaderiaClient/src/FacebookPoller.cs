@@ -84,6 +84,8 @@ namespace Quaderia.Client
         private Gui.RosterTreeEx m_roster;
         private FacebookRestClient m_client;
         private System.Threading.Timer m_timer;
+        private object m_pollLock = new object();
+        private bool m_stopped = true;
 
         public static int FACEBOOK_START_POLL_MILLIS = 15000;
         public static int FACEBOOK_POLL_MILLIS = 45000;
@@ -117,22 +119,29 @@ namespace Quaderia.Client
         public void Start()
         {
             lock(m_timer)
+            {
+                m_stopped = false;
                 m_timer.Change(FACEBOOK_START_POLL_MILLIS, Timeout.Infinite);
+            }
         }
 
         public void Stop()
         {
             lock(m_timer)
+            {
+                m_stopped = true;
                 m_timer.Change(Timeout.Infinite, Timeout.Infinite);
+            }
         }
 
         private void m_timer_PollFacebook(object state)
         {
             FacebookException error = null;
 
-            // Start, Stop and the poll share this lock, so a Stop that waits here can be
-            // overridden when this poll re-arms the timer at the end of the block.
-            lock (m_timer)
+            // Polls take turns on this lock. Start and Stop only take the timer's lock, which the
+            // poll holds just to re-arm, so the window's thread never waits here while a poll waits
+            // for it in Invoke, and a poll ending after Stop leaves the timer stopped.
+            lock (m_pollLock)
             {
                 try
                 {
@@ -194,7 +203,9 @@ namespace Quaderia.Client
                 {
                     pollMillis = FACEBOOK_TOO_MANY_CALLS_MILLIS;
                 }
-                m_timer.Change(pollMillis, Timeout.Infinite);
+                lock (m_timer)
+                    if (!m_stopped)
+                        m_timer.Change(pollMillis, Timeout.Infinite);
             }
 
             // This is reported outside the lock so that handling it cannot block Start or Stop.

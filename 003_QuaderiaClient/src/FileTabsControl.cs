@@ -779,10 +779,10 @@ namespace Quaderia.Client
                     }
                 }
 
-                downloadsRow.Cells[2].Value = e.Cancelled ? "Canceled" : "Done!";
+                downloadsRow.Cells[2].Value = e.Cancelled ? "Canceled" : (e.Error != null ? "Failed" : "Done!");
                 // Clearing the URL and path marks the row as finished. CancelDownload then removes
-                // the row instead of cancelling, so a second click on "Canceled" or "Done!" clears
-                // it.
+                // the row instead of cancelling, so a second click on "Canceled", "Failed" or
+                // "Done!" clears it.
                 downloadsRow.Cells[3].Value = null;
                 downloadsRow.Cells[4].Value = null;
             }

@@ -66,6 +66,7 @@ namespace Quaderia.Client
                 // example, a male non-friend gives "Poke Him!".
                 string friendName = m_user.FirstName; // Get them to be their first name
                 if (!m_node.IsFriend || friendName == null || friendName == "") {
+                    friendName = null;
                     if (m_user.Gender == GenderType.MALE) {
                         friendName = "Him";
                     }

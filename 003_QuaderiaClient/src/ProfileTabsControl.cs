@@ -72,8 +72,14 @@ namespace Quaderia.Client
 
         void m_client_OnDisconnect(object sender)
         {
-            // This also removes the section labels, which m_client_OnAuthenticate adds back.
+            // This also removes the section labels, which m_client_OnAuthenticate adds back; the
+            // summaries are disposed.
+            Control[] shown = new Control[this.m_everyPanel.Controls.Count];
+            this.m_everyPanel.Controls.CopyTo(shown, 0);
             this.m_everyPanel.Controls.Clear();
+            foreach (Control c in shown)
+                if (c is ProfileSummControl)
+                    c.Dispose();
         }
 
         void m_client_OnAuthenticate(object sender)
@@ -163,7 +169,9 @@ namespace Quaderia.Client
                     }
                     else
                     {
-                        this.m_everyPanel.Controls.SetChildIndex(control, friendsLabelIndex);
+                        // Coming from before the "Friends" label, the label moves up one when the
+                        // summary is taken out, so the summary goes to the label's new index.
+                        this.m_everyPanel.Controls.SetChildIndex(control, itemIndex < friendsLabelIndex ? friendsLabelIndex - 1 : friendsLabelIndex);
                     }
                 }
             }
@@ -193,6 +201,7 @@ namespace Quaderia.Client
                     // Find returns an array, so removing from the panel inside this loop is
                     // allowed.
                     this.m_everyPanel.Controls.Remove(c);
+                    c.Dispose();
                 }
             }
         }

@@ -69,16 +69,17 @@ namespace Quaderia.Client
                 return;
             }
 
-            ServiceController ctrl;
             try
             {
                 // If the service is missing or fails to start, the error is ignored and the app
                 // still starts.
-                ctrl = new ServiceController("Quaderia Bonjour Service");
-                if (ctrl.Status != ServiceControllerStatus.Running)
+                using (ServiceController ctrl = new ServiceController("Quaderia Bonjour Service"))
                 {
-                    ctrl.Start();
-                }   
+                    if (ctrl.Status != ServiceControllerStatus.Running)
+                    {
+                        ctrl.Start();
+                    }
+                }
             }
             catch (Exception)
             {

@@ -216,13 +216,14 @@ namespace Quaderia.Client {
 		/// </summary>
 		private void CheckWindowsStartup(bool startAtWindowsStartup) {
 			try {
-				Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
-					"SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-				string appName = "Quaderia";
-				if (startAtWindowsStartup) {
-					key.SetValue(appName, System.Windows.Forms.Application.ExecutablePath.ToString() + " /minimize");
-				} else {
-					key.DeleteValue(appName, false);
+				using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(
+					"SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true)) {
+					string appName = "Quaderia";
+					if (startAtWindowsStartup) {
+						key.SetValue(appName, System.Windows.Forms.Application.ExecutablePath.ToString() + " /minimize");
+					} else {
+						key.DeleteValue(appName, false);
+					}
 				}
 			} catch (Exception) {
 			}

@@ -60,7 +60,7 @@ namespace Quaderia.Client {
             this.m_slider.Cursor = System.Windows.Forms.Cursors.Hand;
             this.m_slider.ForeColor = System.Drawing.Color.RoyalBlue;
             this.m_slider.Location = new System.Drawing.Point(3, 28);
-            this.m_slider.Maximum = 100;
+            this.m_slider.Maximum = 10000;
             this.m_slider.Name = "m_slider";
             this.m_slider.SelectEnabled = false;
             this.m_slider.Size = new System.Drawing.Size(244, 5);

@@ -10,7 +10,7 @@ namespace Quaderia.Client {
 	public class UpgradeCheck {
 		private Version m_ourVer;
 		// QUADERIA_UPDATE_SERVER points the check at another server (base URL, no trailing slash).
-		private static string CLIENT_UPDATE_SERVER { get { return Environment.GetEnvironmentVariable("QUADERIA_UPDATE_SERVER") ?? "http://www.quaderia.example/client"; } }
+		private static string CLIENT_UPDATE_SERVER { get { return Environment.GetEnvironmentVariable("QUADERIA_UPDATE_SERVER") ?? "https://www.quaderia.example/client"; } }
 		private static string CLIENT_VERSION_URL { get { return CLIENT_UPDATE_SERVER + "/QuaderiaSetupVersion.xml"; } }
 		private static string CLIENT_DOWNLOAD_URL { get { return CLIENT_UPDATE_SERVER + "/QuaderiaSetup.exe"; } }
 
@@ -29,14 +29,15 @@ namespace Quaderia.Client {
 			try {
 				XmlDocument doc = new XmlDocument();
 				doc.XmlResolver = null;
-				WebClient client = new WebClient();
+				string xml;
+				using (WebClient client = new WebClient()) {
+					string queryString = CLIENT_VERSION_URL;
+					if (id != null) {
+						queryString = queryString + "?ver=" + m_ourVer.ToString() + "&type=fb&id=" + Uri.EscapeDataString(id);
+					}
 
-				string queryString = CLIENT_VERSION_URL;
-				if (id != null) {
-					queryString = queryString + "?ver=" + m_ourVer.ToString() + "&type=fb&id=" + Uri.EscapeDataString(id);
+					xml = client.DownloadString(queryString);
 				}
-
-				string xml = client.DownloadString(queryString);
 
 				doc.LoadXml(xml);
 
@@ -87,7 +88,7 @@ namespace Quaderia.Client {
 					d.CloseOnFinish = true;
 					d.ShowDialog();
 
-					if (!File.Exists(downloadedProgram)) {
+					if (d.Canceled || !File.Exists(downloadedProgram)) {
 						// failed, exit if required
 						if (required) {
 							MessageBox.Show("Quaderia could not download the upgrade required.  Quaderia will now exit.  Please contact us if this problem persists.",
@@ -115,7 +116,13 @@ namespace Quaderia.Client {
 
 							return true;
 						}
-						catch (Exception) { }
+						catch (Exception) {
+							// a required upgrade that does not start still ends this copy
+							if (required) {
+								Application.Exit();
+								return true;
+							}
+						}
 					}
 				} else {
 					/* they chose not to upgrade - we'll let the connect happen */

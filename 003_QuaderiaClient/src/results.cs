@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using jabber;
 using jabber.protocol.client;
@@ -14,14 +15,14 @@ namespace Quaderia.Client
     /// </summary>
     public class ResultsPerPeerList<T> : IBindingList where T : ILoadFromResultItem, new()
     {
-        private Hashtable m_allItems;
+        private OrderedDictionary m_allItems;
         private int m_allItemsCount;
         private Hashtable m_hashes;
 
         public ResultsPerPeerList()
         {
             m_allItemsCount = 0;
-            m_allItems = new Hashtable();
+            m_allItems = new OrderedDictionary();
             m_hashes = new Hashtable();
         }
 
@@ -98,8 +99,8 @@ namespace Quaderia.Client
             // Count and the indexer rely on it matching the sum of all per-peer lists.
             m_allItemsCount += newCount - oldCount;
 
-            // The existing list object is refilled in place, so the instance stored in the
-            // Hashtable stays the same one.
+            // The existing list object is refilled in place, so the instance stored for the peer
+            // stays the same one.
             lst.Clear();
             lst.Capacity = newCount;
 
@@ -133,9 +134,10 @@ namespace Quaderia.Client
                     int addCount = newCount - oldCount;
                     int index = 0;
                     // The flat index of a peer's first row is the sum of the counts of the peers
-                    // enumerated before it, so this walk must use the same Hashtable order as the
-                    // indexer, IndexOf and CopyTo. Example: peers enumerated as A (3 rows), B (2
-                    // rows), then this peer gives a starting index of 5.
+                    // enumerated before it, so this walk must use the same peer order as the
+                    // indexer, IndexOf and CopyTo: the order in which the peers first came, so a
+                    // new peer never moves the rows of the others. Example: peers enumerated as A
+                    // (3 rows), B (2 rows), then this peer gives a starting index of 5.
                     foreach (DictionaryEntry entry in m_allItems)
                     {
                         if ((string)entry.Key == jid_bare)
@@ -250,7 +252,7 @@ namespace Quaderia.Client
                 // Search for the item
                 if (index < 0 || index >= m_allItemsCount)
                     throw new ArgumentOutOfRangeException();
-                // Rows are laid out peer after peer in Hashtable enumeration order; the index is
+                // Rows are laid out peer after peer in the order the peers came; the index is
                 // reduced by each skipped peer's count until it falls inside one list.
                 foreach (ArrayList lst in m_allItems.Values)
                 {

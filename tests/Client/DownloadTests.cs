@@ -1,7 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 using jabber;
 using Quaderia.Client;
@@ -44,6 +48,54 @@ namespace Quaderia.Tests.Client
         }
 
         [Fact]
+        public void ClosingTheDialogDuringTheTransferCancelsIt()
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            using (ClientConfigHome home = new ClientConfigHome())
+            using (HttpListener server = new HttpListener())
+            using (ManualResetEvent done = new ManualResetEvent(false))
+            {
+                // a peer that sends the start of a long file, then nothing more
+                server.Prefixes.Add(url);
+                server.Start();
+                server.BeginGetContext(delegate(IAsyncResult ar)
+                {
+                    HttpListenerResponse response = server.EndGetContext(ar).Response;
+                    response.ContentLength64 = 100000;
+                    response.OutputStream.Write(new byte[1000], 0, 1000);
+                    response.OutputStream.Flush();
+                    done.WaitOne(10000);
+                }, null);
+                string local = Path.Combine(home.Dir, "big.bin");
+                using (Download download = new Download())
+                using (System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer())
+                {
+                    download.Init(url + "big.bin", local, "big.bin");
+                    // the user closes the dialog by its title bar once the transfer has begun
+                    closer.Interval = 50;
+                    closer.Tick += delegate
+                    {
+                        if (File.Exists(local))
+                            download.Close();
+                    };
+                    closer.Start();
+                    download.ShowDialog();
+                    closer.Stop();
+
+                    Assert.True(download.Canceled);
+                    Stopwatch wait = Stopwatch.StartNew();
+                    while (wait.ElapsedMilliseconds < 10000 && File.Exists(local))
+                        Application.DoEvents();
+                    Assert.False(File.Exists(local));
+                }
+                done.Set();
+            }
+        }
+
+        [Fact]
         public void StartDownloadRenamesASecondFileOfTheSameNameAndKeepsNamesInsideTheDownloadFolder()
         {
             using (ClientConfigHome home = new ClientConfigHome())
@@ -79,6 +131,8 @@ namespace Quaderia.Tests.Client
                 Assert.Equal(new[] {
                     "README(2) " + Path.Combine(dir, "README(2)"),
                     "notes(2).txt " + Path.Combine(dir, "notes(2).txt") }, started);
+                // nothing answers there: each row says it failed, and no file is left
+                Assert.All(downloads.Rows.Cast<DataGridViewRow>(), r => Assert.Equal("Failed", r.Cells[2].Value));
                 Assert.Equal(2, Directory.GetFiles(dir).Length);
                 Assert.False(File.Exists(Path.Combine(home.Dir, "escape.txt")));
             }

@@ -162,5 +162,48 @@ namespace Quaderia.Tests.Client
             m_main.Config[QuaderiaConfig.ALERTS_DISABLED] = false;
             Assert.Equal(new[] { "Someone added a new comment to one of your photos!" }, Poll());
         }
+
+        [Fact]
+        public void StopReturnsDuringAPollAndNoPollFollowsIt()
+        {
+            // the poller's timer counts its firings instead of polling
+            int fired = 0;
+            FieldInfo timerField = typeof(FacebookPoller).GetField("m_timer", BindingFlags.NonPublic | BindingFlags.Instance);
+            ((Timer)timerField.GetValue(m_poller)).Dispose();
+            timerField.SetValue(m_poller, new Timer(delegate { Interlocked.Increment(ref fired); }, null, Timeout.Infinite, Timeout.Infinite));
+            FacebookPoller.FACEBOOK_START_POLL_MILLIS = FacebookPoller.FACEBOOK_POLL_MILLIS = 1;
+
+            // the timer fires, Stop comes before its poll runs: the poll does not arm it again
+            m_poller.Start();
+            Thread.Sleep(200);
+            m_poller.Stop();
+            Poll();
+            Thread.Sleep(200);
+            Assert.Equal(1, fired);
+
+            // a poll on a pool thread waits for the window's thread to refresh the roster, and the
+            // window's thread stops the poller meanwhile
+            IntPtr roster = m_main.Roster.Handle;
+            m_poller.Start();
+            Thread.Sleep(200);
+            Thread poll = new Thread(delegate() { Poll(); });
+            poll.Start();
+            while ((poll.ThreadState & ThreadState.WaitSleepJoin) == 0 && poll.IsAlive)
+                Thread.Sleep(10);
+            Thread.Sleep(200);
+            Thread window = Thread.CurrentThread;
+            try
+            {
+                using (new Timer(delegate { window.Interrupt(); }, null, 10000, Timeout.Infinite))
+                    m_poller.Stop();
+            }
+            finally
+            {
+                while (!poll.Join(10))
+                    System.Windows.Forms.Application.DoEvents();
+            }
+            Thread.Sleep(200);
+            Assert.Equal(2, fired);
+        }
     }
 }

@@ -85,6 +85,28 @@ namespace Quaderia.Tests.Client
         }
 
         [Fact]
+        public void ProfilesOfPeopleNear_AFriendNoMoreMovesToTheOthersNear()
+        {
+            Main alice = StartUser("alice", "alice@example.com");
+            StartUser("bob", "bob@example.com");
+            FlowLayoutPanel profiles = Find<ProfileTabsControl>(alice, "m_profileTabs").SelectEveryoneTab(false);
+            Func<string, int> at = name => profiles.Controls.IndexOf(profiles.Controls[name]);
+            WaitUntil(() => ShownNear(alice, Bob) && at("m_friendsAroundLabel") < at(Bob) && at(Bob) < at("m_othersAroundLabel"),
+                "Bob among Alice's friends near");
+
+            // Alice and Bob friends no more: the roster's next refresh from Facebook (the poller's)
+            System.Xml.XmlDocument data = new System.Xml.XmlDocument();
+            data.Load(m_dataFile);
+            System.Xml.XmlNode friendship = data.SelectSingleNode("/facebook/user[@id='1001']/friend[@uid='1002']");
+            friendship.ParentNode.RemoveChild(friendship);
+            data.Save(m_dataFile);
+            alice.Roster.RefreshFromFacebook();
+
+            WaitUntil(() => !Node(alice, Bob).IsFriend, "Bob no more Alice's friend");
+            Assert.True(at("m_othersAroundLabel") < at(Bob) && at(Bob) < at("m_friendsLabel"), "Bob among Alice's others near");
+        }
+
+        [Fact]
         public void FilesOfPeerNear_ListedSearchedAndDownloaded()
         {
             Directory.CreateDirectory(Path.Combine(m_tmp, "alice", "Files"));

@@ -76,6 +76,30 @@ namespace Quaderia.Tests.Client
         }
 
         [Fact]
+        public void AViewFollowingTheEventsShowsTheRowsAsNewPeersArrive()
+        {
+            ResultsPerPeerList<FileResultItem> list = new ResultsPerPeerList<FileResultItem>();
+            List<string> view = new List<string>();
+            list.ListChanged += delegate(object sender, ListChangedEventArgs e)
+            {
+                string row = ((FileResultItem)list[e.NewIndex]).FileName;
+                if (e.ListChangedType == ListChangedType.ItemAdded)
+                    view.Insert(e.NewIndex, row);
+                else
+                    view[e.NewIndex] = row;
+            };
+            List<string> rows = new List<string>();
+            for (int i = 0; i < 40; i++)
+            {
+                list.UpdateForPeer(new JID("fa_" + (2000 + i) + "@quaderia.example"), "Peer " + i, "h", Files("file" + i));
+                rows.Clear();
+                foreach (FileResultItem item in list)
+                    rows.Add(item.FileName);
+                Assert.Equal(rows, view);
+            }
+        }
+
+        [Fact]
         public void ShrinkingUpdateAndClearReportAReset()
         {
             ResultsPerPeerList<FileResultItem> list = new ResultsPerPeerList<FileResultItem>();
