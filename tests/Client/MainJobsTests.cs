@@ -186,6 +186,8 @@ namespace Quaderia.Tests.Client
 
             Assert.False(alice.Client.IsAuthenticated);
             WaitUntil(() => alice.Client.IsAuthenticated && Item(alice, "m_status", "m_statusButton").Text == "Online", "the reconnect");
+            // her presence goes out again, for the people near
+            WaitUntil(() => Field<object>(alice.Server, "m_clientPresence") != null, "Alice's presence after the reconnect");
             Assert.Equal(port, (int)alice.Server["port"]);
             Assert.Equal(port, (int)alice.Client["port"]);
             string saved = File.ReadAllText(Path.Combine(m_homes[0].Dir, "Quaderia", "Quaderia Client", "Settings", "settings.xml"));
