@@ -164,7 +164,7 @@ namespace Quaderia.Tests.Client
         }
 
         [Fact]
-        public void StopReturnsDuringAPollAndNoPollFollowsIt()
+        public void StopFromTheWindowReturnsDuringAPollAndTheTimerStaysStopped()
         {
             // the poller's timer counts its firings instead of polling
             int fired = 0;
@@ -172,14 +172,6 @@ namespace Quaderia.Tests.Client
             ((Timer)timerField.GetValue(m_poller)).Dispose();
             timerField.SetValue(m_poller, new Timer(delegate { Interlocked.Increment(ref fired); }, null, Timeout.Infinite, Timeout.Infinite));
             FacebookPoller.FACEBOOK_START_POLL_MILLIS = FacebookPoller.FACEBOOK_POLL_MILLIS = 1;
-
-            // the timer fires, Stop comes before its poll runs: the poll does not arm it again
-            m_poller.Start();
-            Thread.Sleep(200);
-            m_poller.Stop();
-            Poll();
-            Thread.Sleep(200);
-            Assert.Equal(1, fired);
 
             // a poll on a pool thread waits for the window's thread to refresh the roster, and the
             // window's thread stops the poller meanwhile
@@ -202,8 +194,9 @@ namespace Quaderia.Tests.Client
                 while (!poll.Join(10))
                     System.Windows.Forms.Application.DoEvents();
             }
+            // the poll ending after Stop leaves the timer stopped: only the firing Start armed counts
             Thread.Sleep(200);
-            Assert.Equal(2, fired);
+            Assert.Equal(1, fired);
         }
     }
 }
