@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using jabber;
@@ -50,10 +49,7 @@ namespace Quaderia.Tests.Client
         [Fact]
         public void ClosingTheDialogDuringTheTransferCancelsIt()
         {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-            free.Stop();
+            string url = "http://127.0.0.1:" + TwoUsers.FreePort() + "/";
             using (ClientConfigHome home = new ClientConfigHome())
             using (HttpListener server = new HttpListener())
             using (ManualResetEvent done = new ManualResetEvent(false))

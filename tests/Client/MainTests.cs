@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Windows.Forms;
 using Quaderia.Client;
 using Xunit;
@@ -10,15 +8,6 @@ namespace Quaderia.Tests.Client
 {
     public class MainTests
     {
-        private static int FreePort()
-        {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
         [Fact]
         public void StartWithoutAFacebookSessionStaysOfflineAndShowsTheLoginLink()
         {
@@ -27,9 +16,9 @@ namespace Quaderia.Tests.Client
                 // a settings file keeps the first-run wizard away; no upgrade server answers
                 string settings = Path.Combine(home.Dir, "Quaderia", "Quaderia Client", "Settings");
                 Directory.CreateDirectory(settings);
-                File.WriteAllText(Path.Combine(settings, "settings.xml"), "<settings><port>" + FreePort() + "</port><xmpp_port>" +
-                    FreePort() + "</xmpp_port><windows_start>False</windows_start></settings>");
-                Environment.SetEnvironmentVariable("QUADERIA_UPDATE_SERVER", "http://127.0.0.1:" + FreePort());
+                File.WriteAllText(Path.Combine(settings, "settings.xml"), "<settings><port>" + TwoUsers.FreePort() + "</port><xmpp_port>" +
+                    TwoUsers.FreePort() + "</xmpp_port><windows_start>False</windows_start></settings>");
+                Environment.SetEnvironmentVariable("QUADERIA_UPDATE_SERVER", "http://127.0.0.1:" + TwoUsers.FreePort());
                 Main main = new Main();
                 try
                 {

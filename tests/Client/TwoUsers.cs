@@ -82,7 +82,7 @@ namespace Quaderia.Tests.Client
 
         #region Helpers
 
-        protected static int FreePort()
+        protected internal static int FreePort()
         {
             TcpListener l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
