@@ -26,11 +26,11 @@ FB_PORT=${QUADERIA_FACEBOOK_PORT:-8085}
 # prosody's domain and port (tools/prosody/prosody.cfg.lua)
 XMPP_DOMAIN=quaderia.example
 XMPP_PORT=5222
-EXE=$ROOT/003_QuaderiaClient/bin/Debug/net48/Quaderia.exe
+EXE=$ROOT/Quaderia.Client/bin/Debug/net48/Quaderia.exe
 FB_EXE=$ROOT/stubs/FacebookServer/bin/Debug/net48/FacebookServer.exe
 mkdir -p "$PROFILES"
 
-[ -f "$EXE" ] || dotnet build 003_QuaderiaClient/QuaderiaClient.csproj -nologo -v q
+[ -f "$EXE" ] || dotnet build Quaderia.Client/QuaderiaClient.csproj -nologo -v q
 [ -f "$FB_EXE" ] || dotnet build stubs/FacebookServer/FacebookServer.csproj -nologo -v q
 
 port_open() { (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; }

@@ -11,7 +11,7 @@ using Xunit;
 namespace Quaderia.Tests.Jabber
 {
     /// <summary>
-    /// The 002 element classes, read from stanzas parsed by ElementStream with ServerFactory.
+    /// The jabber element classes, read from stanzas parsed by ElementStream with ServerFactory.
     /// </summary>
     public class ElementTests
     {
