@@ -282,7 +282,7 @@ namespace Quaderia.Client
         private void m_compose_KeyDown(object sender, KeyEventArgs e)
         {
             // Only a plain Return sends; Return with Shift, Ctrl or Alt falls through.
-            if (e.KeyCode == Keys.Return && e.Modifiers == 0)
+            if (e.KeyCode == Keys.Return && e.Modifiers == Keys.None)
             { 
                 SendCurrentMessage();
                 e.Handled = true;

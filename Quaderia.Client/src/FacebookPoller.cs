@@ -157,7 +157,7 @@ namespace Quaderia.Client
                         // ten bits from 1 to 512. The bits are 1 nearby, 2 left, 4 profile update,
                         // 8 friend request, 16 message, 32 poke, 64 wall added, 128 photo comment
                         // added, 256 wall removed and 512 photo comment removed.
-                        int alertFlags = m_parent.Config.GetInt32("alert_flags", 1023);
+                        int alertFlags = m_parent.Config.GetInt32("alert_flags", FacebookAlertFlags.FLAGS_DEFAULT);
 
                         // Polls alternate between two halves so each tick makes fewer API calls:
                         // wall, message and poke counts on one tick, photo comments, friend
@@ -235,16 +235,16 @@ namespace Quaderia.Client
             // compared after this check.
             if (m_prevWallCount > -1)
             {
-                if ((alertFlags & 64) != 0 && wallCount > m_prevWallCount)
+                if ((alertFlags & FacebookAlertFlags.FLAG_WALL) != 0 && wallCount > m_prevWallCount)
                 {
                     m_parent.AddAlert(new QuaderiaAlert("Someone added a message to your wall!", QuaderiaAlertAction.openBrowser, m_parent, FacebookUtils.MyWallURL(), null));
                 }
-                if ((alertFlags & 256) != 0 && wallCount < m_prevWallCount)
+                if ((alertFlags & FacebookAlertFlags.FLAG_WALLREMOVE) != 0 && wallCount < m_prevWallCount)
                 {
                     m_parent.AddAlert(new QuaderiaAlert("Someone removed a message from your wall.", QuaderiaAlertAction.openBrowser, m_parent, FacebookUtils.MyWallURL(), null));
                 }
 
-                if ((alertFlags & 16) != 0)
+                if ((alertFlags & FacebookAlertFlags.FLAG_FACEBOOKMESSAGE) != 0)
                 {
                     // Counts are compared only against the previous poll, so an item added and
                     // another removed between polls cancel out. For example, wall counts of 5 and
@@ -254,7 +254,7 @@ namespace Quaderia.Client
                         m_parent.AddAlert(new QuaderiaAlert("You got a new message on Facebook!", QuaderiaAlertAction.openBrowser, m_parent, FacebookUtils.MyMessagesURL(), null));
                     }
                 }
-                if ((alertFlags & 32) != 0)
+                if ((alertFlags & FacebookAlertFlags.FLAG_POKE) != 0)
                 {
                     if (pokeUnseen > m_prevPokeUnseen || pokeTotal > m_prevPokeTotal)
                     {
@@ -291,16 +291,16 @@ namespace Quaderia.Client
             // request list and poll time are only stored and never compared.
             if (m_prevPhotoCommentCount > -1)
             {
-                if ((alertFlags & 128) != 0 && photoCommentCount > m_prevPhotoCommentCount)
+                if ((alertFlags & FacebookAlertFlags.FLAG_PHOTOCOMMENT) != 0 && photoCommentCount > m_prevPhotoCommentCount)
                 {
                     m_parent.AddAlert(new QuaderiaAlert("Someone added a new comment to one of your photos!", QuaderiaAlertAction.openBrowser, m_parent, FacebookUtils.MyPhotosURL(), null));
                 }
-                if ((alertFlags & 512) != 0 && photoCommentCount < m_prevPhotoCommentCount)
+                if ((alertFlags & FacebookAlertFlags.FLAG_PHOTOCOMMENTREMOVE) != 0 && photoCommentCount < m_prevPhotoCommentCount)
                 {
                     m_parent.AddAlert(new QuaderiaAlert("Someone removed a comment from one of your photos.", QuaderiaAlertAction.openBrowser, m_parent, FacebookUtils.MyPhotosURL(), null));
                 }
 
-                if ((alertFlags & 8) != 0)
+                if ((alertFlags & FacebookAlertFlags.FLAG_FRIENDREQUEST) != 0)
                 {
                     int friendReqListAddCount = 0;
                     // This counts request IDs not present in the previous list, so withdrawn
@@ -326,7 +326,7 @@ namespace Quaderia.Client
                     }
                 }
 
-                if ((alertFlags & 4) != 0)
+                if ((alertFlags & FacebookAlertFlags.FLAG_FRIENDPROFILE) != 0)
                 {
                     foreach (User friend in users.GetEnumerator())
                     {
@@ -364,8 +364,8 @@ namespace Quaderia.Client
         void m_roster_OnFriendAroundAdded(object sender, Gui.RosterTreeEx.ItemNode node)
         {
             bool disabled = m_parent.Config.GetBoolean("alerts_disabled", false);
-            int alertFlags = m_parent.Config.GetInt32("alert_flags", 1023);
-            if (!disabled && ((alertFlags & 1) != 0))
+            int alertFlags = m_parent.Config.GetInt32("alert_flags", FacebookAlertFlags.FLAGS_DEFAULT);
+            if (!disabled && ((alertFlags & FacebookAlertFlags.FLAG_FRIENDAROUND) != 0))
             {
                 string alertMessage = String.Format("Your friend {0} is nearby!", node.FacebookUser.Name);
                 QuaderiaAlert alert = new QuaderiaAlert(alertMessage, QuaderiaAlertAction.openApplication, m_parent, QuaderiaMode.profiles, null);
@@ -376,8 +376,8 @@ namespace Quaderia.Client
         void m_roster_OnFriendAroundRemoved(object sender, Gui.RosterTreeEx.ItemNode node)
         {
             bool disabled = m_parent.Config.GetBoolean("alerts_disabled", false);
-            int alertFlags = m_parent.Config.GetInt32("alert_flags", 1023);
-            if (!disabled && ((alertFlags & 2) != 0))
+            int alertFlags = m_parent.Config.GetInt32("alert_flags", FacebookAlertFlags.FLAGS_DEFAULT);
+            if (!disabled && ((alertFlags & FacebookAlertFlags.FLAG_FRIENDLEAVES) != 0))
             {
                 m_parent.AddAlert(new QuaderiaAlert(String.Format("Your friend {0} is no longer nearby.", node.FacebookUser.Name)));
             }

@@ -500,11 +500,11 @@ namespace Quaderia.Client
         {
             // Expects a row from a FileControl grid: cell 0 is the file name, cell 3 the URL and
             // cell 4 the owning peer's JID.
-            if (filesRow.Cells.Count == 5)
+            if (filesRow.Cells.Count == (int)FilesCol.Count)
             {
-                string filename = filesRow.Cells[0].Value as string;
-                string url = filesRow.Cells[3].Value as string;
-                JID peer = filesRow.Cells[4].Value as JID;
+                string filename = filesRow.Cells[(int)FilesCol.Name].Value as string;
+                string url = filesRow.Cells[(int)FilesCol.URL].Value as string;
+                JID peer = filesRow.Cells[(int)FilesCol.JID].Value as JID;
                 
                 if (filename != null && url != null && peer != null)
                 {
@@ -616,9 +616,9 @@ namespace Quaderia.Client
 
         private void CancelDownload(DataGridViewRow downloadsRow)
         {
-            if (downloadsRow.Cells.Count == 5)
+            if (downloadsRow.Cells.Count == (int)DownloadsCol.Count)
             {
-                string url = downloadsRow.Cells[3].Value as string;
+                string url = downloadsRow.Cells[(int)DownloadsCol.URL].Value as string;
                 if (url != null)
                 {
                     WebClient wc = null;
@@ -743,7 +743,7 @@ namespace Quaderia.Client
         private void m_downloadsGrid_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
             // Column 2 is the Cancel button column. A negative row index is the header.
-            if (e.RowIndex >= 0 && e.ColumnIndex == 2)
+            if (e.RowIndex >= 0 && e.ColumnIndex == (int)DownloadsCol.Cancel)
             {
                 CancelDownload(m_downloadsGrid.Rows[e.RowIndex]);
             }
@@ -754,7 +754,7 @@ namespace Quaderia.Client
             DataGridViewRow downloadsRow = e.UserState as DataGridViewRow;
             if (downloadsRow != null)
             {
-                downloadsRow.Cells[1].Value = e.ProgressPercentage + " %";
+                downloadsRow.Cells[(int)DownloadsCol.Percent].Value = e.ProgressPercentage + " %";
             }
         }
 
@@ -763,8 +763,8 @@ namespace Quaderia.Client
             DataGridViewRow downloadsRow = e.UserState as DataGridViewRow;
             if (downloadsRow != null)
             {
-                string url = downloadsRow.Cells[3].Value as string;
-                string localFile = downloadsRow.Cells[4].Value as string;
+                string url = downloadsRow.Cells[(int)DownloadsCol.URL].Value as string;
+                string localFile = downloadsRow.Cells[(int)DownloadsCol.LocalFile].Value as string;
                 if (url != null && localFile != null)
                 {
                     if(m_downloads.ContainsKey(url ))
@@ -779,12 +779,12 @@ namespace Quaderia.Client
                     }
                 }
 
-                downloadsRow.Cells[2].Value = e.Cancelled ? "Canceled" : (e.Error != null ? "Failed" : "Done!");
+                downloadsRow.Cells[(int)DownloadsCol.Cancel].Value = e.Cancelled ? "Canceled" : (e.Error != null ? "Failed" : "Done!");
                 // Clearing the URL and path marks the row as finished. CancelDownload then removes
                 // the row instead of cancelling, so a second click on "Canceled", "Failed" or
                 // "Done!" clears it.
-                downloadsRow.Cells[3].Value = null;
-                downloadsRow.Cells[4].Value = null;
+                downloadsRow.Cells[(int)DownloadsCol.URL].Value = null;
+                downloadsRow.Cells[(int)DownloadsCol.LocalFile].Value = null;
             }
         }
 

@@ -551,21 +551,21 @@ namespace Quaderia.Client
             {
                 case StatusMode.online:
                     newSelectedStatusMenu = m_menuStatusOnline;
-                    // A PresenceType of -1 tells SendPresence to leave the type unset, so a plain
+                    // PresenceType.available tells SendPresence to leave the type unset, so a plain
                     // available presence goes out.
-                    SendPresence((PresenceType)(-1), null, null, 0);
+                    SendPresence(PresenceType.available, null, null, 0);
                     break;
                 case StatusMode.chatty:
                     newSelectedStatusMenu = m_menuStatusChatty;
-                    SendPresence((PresenceType)(-1), "Not Busy", "chat", 0);
+                    SendPresence(PresenceType.available, "Not Busy", "chat", 0);
                     break;
                 case StatusMode.away:
                     newSelectedStatusMenu = m_menuStatusAway;
-                    SendPresence((PresenceType)(-1), "Away", "away", 0);
+                    SendPresence(PresenceType.available, "Away", "away", 0);
                     break;
                 case StatusMode.dnd:
                     newSelectedStatusMenu = m_menuStatusDND;
-                    SendPresence((PresenceType)(-1), "Do Not Disturb", "dnd", 0);
+                    SendPresence(PresenceType.available, "Do Not Disturb", "dnd", 0);
                     break;
                 case StatusMode.invisible:
                     newSelectedStatusMenu = m_menuStatusInvisible;
@@ -605,7 +605,7 @@ namespace Quaderia.Client
             Presence p = new Presence(m_jabberClient.Document);
             if (status != null)
                 p.Status = status;
-            if (t != (PresenceType)(-1))
+            if (t != PresenceType.available)
                 p.Type = t;
             if (show != null)
                 p.Show = show;

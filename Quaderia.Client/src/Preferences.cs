@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using facebook;
 using Quaderia.WebServer;
 
 namespace Quaderia.Client
@@ -44,7 +45,7 @@ namespace Quaderia.Client
 
             // alerts
             m_alertsDisabled.Checked = m_config.GetBoolean(QuaderiaConfig.ALERTS_DISABLED, false);
-            int alertFlags = m_config.GetInt32(QuaderiaConfig.ALERT_FLAGS, 1023);
+            int alertFlags = m_config.GetInt32(QuaderiaConfig.ALERT_FLAGS, FacebookAlertFlags.FLAGS_DEFAULT);
             for (int i = 0; i < ALERT_NAMES.Length; i++)
                 m_alertFlags.SetItemChecked(i, (alertFlags & (1 << i)) != 0);
 

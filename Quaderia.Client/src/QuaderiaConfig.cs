@@ -81,7 +81,7 @@ namespace Quaderia.Client {
 			this[START_LOGIN] = true;
 			this[WINDOWS_START] = true;
 			this[ALERTS_DISABLED] = false;
-			this[ALERT_FLAGS] = 1023;
+			this[ALERT_FLAGS] = FacebookAlertFlags.FLAGS_DEFAULT;
 			// we'll assume this for now
 			this[DOWNLOAD_DIR] = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
 

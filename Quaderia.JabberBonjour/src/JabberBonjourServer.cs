@@ -448,7 +448,7 @@ namespace Quaderia.JabberBonjour
 			if (cs != m_client)
 				return;
 			PresenceType t = pres.Type;
-			bool status = t == (PresenceType)(-1) || t == PresenceType.unavailable || t == PresenceType.invisible;
+			bool status = t == PresenceType.available || t == PresenceType.unavailable || t == PresenceType.invisible;
 			if (pres.To != null)
 			{
 				// subscriptions are kept by the central server
@@ -882,7 +882,7 @@ namespace Quaderia.JabberBonjour
 			}
 			Presence pres = elem as Presence;
 			if (pres != null && pres.To == null &&
-				(pres.Type == (PresenceType)(-1) || pres.Type == PresenceType.unavailable || pres.Type == PresenceType.invisible))
+				(pres.Type == PresenceType.available || pres.Type == PresenceType.unavailable || pres.Type == PresenceType.invisible))
 			{
 				bool local;
 				lock (m_lock)
@@ -909,7 +909,7 @@ namespace Quaderia.JabberBonjour
 			// invisible: offline to the others
 			if (from.Type == PresenceType.invisible)
 				to.Type = PresenceType.unavailable;
-			else if (from.Type != (PresenceType)(-1))
+			else if (from.Type != PresenceType.available)
 				to.Type = from.Type;
 			if (from.Show != null)
 				to.Show = from.Show;
