@@ -462,11 +462,11 @@ namespace Quaderia.Client
             {
                 if (m_tabBeingSearched == m_myTab)
                 {
-                    search.To = (JID)m_parent.Server.UserJID.Bare;
+                    search.To = m_parent.Server.UserJID.Bare;
                 }
                 else
                 {
-                    search.To = (JID)new JID(m_tabBeingSearched.Name).Bare;
+                    search.To = new JID(m_tabBeingSearched.Name).Bare;
                 }
             }
 

@@ -155,8 +155,7 @@ namespace Quaderia.Client
 
             // Opens the chat tab, then drops down its quick-break menu. This happens only if the
             // returned tab is a ChatControl; otherwise the chat simply opens.
-            Control newTab = this.m_parent.SwitchToModeAndOpenTabForPeer(QuaderiaMode.chat, m_node.JID);
-            ChatControl chat = newTab as ChatControl;
+            ChatControl chat = this.m_parent.SwitchToModeAndOpenTabForPeer(QuaderiaMode.chat, m_node.JID) as ChatControl;
             if (chat != null) {
                 chat.QuickBreakButton.Select();
                 chat.QuickBreakButton.ShowDropDown();

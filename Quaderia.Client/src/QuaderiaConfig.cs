@@ -136,7 +136,7 @@ namespace Quaderia.Client {
 
 		public string GetString(string key) {
 			if (!m_props.ContainsKey(key)) return null;
-			return m_props[key].ToString();
+			return m_props[key];
 		}
 		public bool GetBoolean(string key, bool defaultVal) {
 			if (m_props.ContainsKey(key) == false) return defaultVal;
@@ -220,7 +220,7 @@ namespace Quaderia.Client {
 					"SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true)) {
 					string appName = "Quaderia";
 					if (startAtWindowsStartup) {
-						key.SetValue(appName, System.Windows.Forms.Application.ExecutablePath.ToString() + " /minimize");
+						key.SetValue(appName, System.Windows.Forms.Application.ExecutablePath + " /minimize");
 					} else {
 						key.DeleteValue(appName, false);
 					}

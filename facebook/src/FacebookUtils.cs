@@ -26,9 +26,7 @@ namespace facebook
             
             // For example "86400" gives 2 January 1970 00:00 UTC before conversion to local time.
             DateTime dateTimeUtc = g_epochDate.AddSeconds(secsFromEpoch);
-            DateTime dateTimeLocal = g_localZone.ToLocalTime(dateTimeUtc);
-            
-            return dateTimeLocal;
+            return g_localZone.ToLocalTime(dateTimeUtc);
         }
             
         /// <summary>

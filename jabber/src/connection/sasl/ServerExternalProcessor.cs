@@ -15,8 +15,7 @@ namespace jabber.connection.sasl
 		public override Step step(Step s, XmlDocument doc)
 		{
 			// Every step gets a new empty challenge, and the incoming step is ignored.
-			Challenge c = new Challenge(doc);
-			return c;
+			return new Challenge(doc);
 		}
 	}
 }
