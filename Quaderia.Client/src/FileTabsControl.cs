@@ -366,17 +366,17 @@ namespace Quaderia.Client
         public FileControl FindOrGenerateTabForPeer(JID peerJID, string peerDisplay, bool switchToTab, bool createTab)
         {
             TabPage tabForPeer = null;
-            string file = peerJID.Bare;
+            string name = peerJID.Bare;
 
             // The user's own JID always maps to the fixed "My Files" tab. Peer tabs are found by
             // their Name, which holds the bare JID.
-            if (m_parent.Server.UserJID != null && file == m_parent.Server.UserJID.Bare)
+            if (m_parent.Server.UserJID != null && name == m_parent.Server.UserJID.Bare)
             {
                 tabForPeer = m_myTab;
             }
             else
             {
-                foreach (Control c in m_tabs.Controls.Find(file, false))
+                foreach (Control c in m_tabs.Controls.Find(name, false))
                 {
                     tabForPeer = c as TabPage;
                     if (tabForPeer != null)
@@ -389,25 +389,25 @@ namespace Quaderia.Client
             if (createTab && tabForPeer == null)
             {
                 tabForPeer = new TabPage(peerDisplay);
-                tabForPeer.Name = file;
+                tabForPeer.Name = name;
                 tabForPeer.SuspendLayout();
                 int fileTabIndex = m_tabs.Controls.Count;
-                FileControl m_fileBox = new FileControl();
-                m_fileBox.Init(m_parent, this);
-                m_fileBox.Name = file;
-                m_fileBox.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-                m_fileBox.Dock = DockStyle.Fill;
-                m_fileBox.Location = new Point(3, 3);
-                m_fileBox.Size = new Size(536, 337);
-                m_fileBox.TabIndex = 0;
-                tabForPeer.Controls.Add(m_fileBox);
+                FileControl fileBox = new FileControl();
+                fileBox.Init(m_parent, this);
+                fileBox.Name = name;
+                fileBox.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+                fileBox.Dock = DockStyle.Fill;
+                fileBox.Location = new Point(3, 3);
+                fileBox.Size = new Size(536, 337);
+                fileBox.TabIndex = 0;
+                tabForPeer.Controls.Add(fileBox);
                 tabForPeer.Location = new Point(4, 23);
                 tabForPeer.Size = new Size(542, 343);
                 tabForPeer.TabIndex = fileTabIndex;
                 tabForPeer.UseVisualStyleBackColor = true;
                 tabForPeer.ImageIndex = 0;
 
-                m_fileBox.DataSource = m_files.GetForPeer(peerJID);
+                fileBox.DataSource = m_files.GetForPeer(peerJID);
 
                 tabForPeer.ResumeLayout(false);
                 m_tabs.Controls.Add(tabForPeer);

@@ -842,10 +842,10 @@ namespace Quaderia.Client
             }
 
             // update?
-            bool showingVersion = m_upgradeCheck.Run(m_config.FacebookSession.UserID);
-            // When the upgrade check shows something, the automatic connect below is skipped for
+            bool exitingForUpgrade = m_upgradeCheck.Run(m_config.FacebookSession.UserID);
+            // When the upgrade check ends this copy, the automatic connect below is skipped for
             // this start.
-            if (showingVersion)
+            if (exitingForUpgrade)
                 return;
 
             // connect to Jabber server?
@@ -886,12 +886,11 @@ namespace Quaderia.Client
 
         private void Main_Resize(object sender, EventArgs e)
         {
-            // Here "visible" means the form is hidden. The tray menu offers Open when hidden and
-            // Close when shown. The handler is called right after tray minimize and restore, so it
-            // reads the new state.
-            bool visible = !this.Visible;
-            m_notifyOpen.Visible = visible;
-            m_notifyMinimize.Visible = !visible;
+            // The tray menu offers Open when hidden and Close when shown. The handler is called right
+            // after tray minimize and restore, so it reads the new state.
+            bool hidden = !this.Visible;
+            m_notifyOpen.Visible = hidden;
+            m_notifyMinimize.Visible = !hidden;
         }
 
         private void Main_FormClosing(object sender, FormClosingEventArgs e)

@@ -367,16 +367,16 @@ namespace Quaderia.Client
         public MusicControl FindOrGenerateTabForPeer(JID peerJID, string peerDisplay, bool switchToTab, bool createTab)
         {
             TabPage tabForPeer = null;
-            string music = peerJID.Bare;
+            string name = peerJID.Bare;
 
             // The user's own JID maps to the fixed "My Music" tab; peer tabs are named by bare JID.
-            if (m_parent.Server.UserJID != null && music == m_parent.Server.UserJID.Bare)
+            if (m_parent.Server.UserJID != null && name == m_parent.Server.UserJID.Bare)
             {
                 tabForPeer = m_myTab;
             }
             else
             {
-                foreach (Control c in m_tabs.Controls.Find(music, false))
+                foreach (Control c in m_tabs.Controls.Find(name, false))
                 {
                     tabForPeer = c as TabPage;
                     if (tabForPeer != null)
@@ -389,12 +389,12 @@ namespace Quaderia.Client
             if (createTab && tabForPeer == null)
             {
                 tabForPeer = new TabPage(peerDisplay);
-                tabForPeer.Name = music;
+                tabForPeer.Name = name;
                 tabForPeer.SuspendLayout();
                 int musicTabIndex = m_tabs.Controls.Count;
                 MusicControl musicBox = new MusicControl();
                 musicBox.Init(this);
-                musicBox.Name = music;
+                musicBox.Name = name;
                 musicBox.AutoSizeMode = AutoSizeMode.GrowAndShrink;
                 musicBox.Dock = DockStyle.Fill;
                 musicBox.Location = new Point(3, 3);

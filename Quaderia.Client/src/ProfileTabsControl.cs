@@ -112,9 +112,7 @@ namespace Quaderia.Client
                     break;
                 }
             }
-            // This is the first slot after the label, while the next two names hold the label
-            // positions themselves.
-            int friendsAroundLabelIndex = this.m_everyPanel.Controls.IndexOf(this.m_friendsAroundLabel) + 1;
+            int friendsAroundProfilesStartIndex = this.m_everyPanel.Controls.IndexOf(this.m_friendsAroundLabel) + 1;
             int othersAroundLabelIndex = this.m_everyPanel.Controls.IndexOf(this.m_othersAroundLabel);
             int otherProfilesStartIndex = othersAroundLabelIndex + 1;
             int friendsLabelIndex = this.m_everyPanel.Controls.IndexOf(this.m_friendsLabel);
@@ -150,7 +148,7 @@ namespace Quaderia.Client
             {
                 if (node.IsFriend)
                 {
-                    if ((friendsAroundLabelIndex <= itemIndex) && (itemIndex < othersAroundLabelIndex))
+                    if ((friendsAroundProfilesStartIndex <= itemIndex) && (itemIndex < othersAroundLabelIndex))
                     {
                         //good
                     }
