@@ -3,8 +3,6 @@ using System;
 namespace facebook
 {
 
-using System;
-        
 public class FacebookException : Exception
 {
     /// <summary>
