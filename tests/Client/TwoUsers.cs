@@ -82,13 +82,29 @@ namespace Quaderia.Tests.Client
 
         #region Helpers
 
+        static int s_lastPort = 20000;
+
+        /// <summary>
+        /// A port none listens on, below the range that binds to port 0 and outgoing connections draw
+        /// from (32768 up), and never the same twice: no other socket of the run takes it before the
+        /// server it is meant for listens on it.
+        /// </summary>
         protected internal static int FreePort()
         {
-            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
+            while (true)
+            {
+                int port = Interlocked.Increment(ref s_lastPort);
+                try
+                {
+                    TcpListener l = new TcpListener(IPAddress.Loopback, port);
+                    l.Start();
+                    l.Stop();
+                    return port;
+                }
+                catch (SocketException)
+                {
+                }
+            }
         }
 
         protected static void Pump(int ms)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -53,15 +52,6 @@ namespace Quaderia.Tests.JabberBonjour
 
 		#region Helpers
 
-		static int FreePort()
-		{
-			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-			l.Start();
-			int port = ((IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop();
-			return port;
-		}
-
 		/// <summary>
 		/// A started server sharing the folder "name/Files" (made here) and "name/Music".
 		/// </summary>
@@ -87,8 +77,8 @@ namespace Quaderia.Tests.JabberBonjour
 			server.Server = Domain;
 			server["auth_host"] = "127.0.0.1";
 			server["auth_port"] = 5222;
-			server["port"] = FreePort();
-			server["xmpp_port"] = FreePort();
+			server["port"] = Quaderia.Tests.Client.TwoUsers.FreePort();
+			server["xmpp_port"] = Quaderia.Tests.Client.TwoUsers.FreePort();
 			server.Start();
 			m_servers.Add(server);
 			return server;
