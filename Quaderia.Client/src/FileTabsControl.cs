@@ -709,6 +709,13 @@ namespace Quaderia.Client
             // the list again.
             m_files.UpdateForPeer(node.JID, node.Nickname, null, new ResultItem[0]);
             m_filesForSearch.UpdateForPeer(node.JID, node.Nickname, null, new ResultItem[0]);
+            // The peer's tab is bound to the list emptied in place: bind it again, as the list answer does.
+            FileControl ctl = FindOrGenerateTabForPeer(node.JID, node.Nickname, false, false);
+            if (ctl != null)
+            {
+                ctl.DataSource = null;
+                ctl.DataSource = m_files.GetForPeer(node.JID);
+            }
         }
 
         private void m_downloadButton_Click(object sender, EventArgs e)

@@ -135,6 +135,10 @@ namespace Quaderia.Tests.Client
             DataGridView downloads = Find<DataGridView>(bobFiles, "m_downloadsGrid");
             WaitUntil(() => downloads.Rows.Count == 1 && (downloads.Rows[0].Cells[2].Value as string) == "Done!", "the download");
             Assert.Equal("alpha content", File.ReadAllText(Path.Combine(m_tmp, "bob", "Downloads", "alpha report.txt")));
+
+            // Alice leaving empties her open tab
+            ChooseStatus(alice, "m_menuStatusOffline");
+            WaitUntil(() => grid.Rows.Count == 0, "Alice's files tab emptied");
         }
 
         [Fact]
